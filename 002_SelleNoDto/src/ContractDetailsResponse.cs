@@ -1,0 +1,10 @@
+namespace SelleNo.Dto
+{
+    /// <summary>
+    /// The requested contract.
+    /// </summary>
+    public class ContractDetailsResponse
+    {
+        public Contract Contract { get; set; }
+    }
+}

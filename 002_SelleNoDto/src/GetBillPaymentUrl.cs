@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace SelleNo.Dto
+{
+    /// <summary>
+    /// Pays one or more bills at once; the gateway returns to SuccessUrl or ErrorUrl.
+    /// </summary>
+    public class GetBillPaymentUrl
+    {
+        public Guid UserId { get; set; }
+        public string ErrorUrl { get; set; }
+        public string SuccessUrl { get; set; }
+
+        /// <summary>
+        /// Utilizzata per la gestione di uno o più bollette in contemporanea. 
+        /// </summary>
+        public List<BillPaymentInfo> BillsToPay { get; set; }
+    }
+
+}

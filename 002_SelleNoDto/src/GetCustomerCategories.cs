@@ -1,0 +1,9 @@
+namespace SelleNo.Dto
+{
+    /// <summary>
+    /// Carries no data; all categories are returned.
+    /// </summary>
+    public class GetCustomerCategories
+    {
+    }
+}

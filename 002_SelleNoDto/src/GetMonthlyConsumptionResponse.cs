@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace SelleNo.Dto
+{
+    /// <summary>
+    /// Consumption keyed by period date.
+    /// </summary>
+    public class GetMonthlyConsumptionResponse
+    {
+        public Dictionary<DateTime, Consumption> Consumptions { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelleNo.Dto
+{
+    //non serve parametro
+    public class GetQRCode
+    {
+    }
+}

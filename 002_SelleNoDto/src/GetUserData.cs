@@ -1,0 +1,17 @@
+using System;
+
+namespace SelleNo.Dto
+{
+    /// <summary>
+    /// Reads the personal data of one account.
+    /// </summary>
+    public class GetUserData
+    {
+        public string ApiToken { get; set; }
+        public Guid UserId { get; set; }
+        /// <summary>
+        /// Optional second identifier for the account, as in LoginResponse.
+        /// </summary>
+        public Guid? ElleVelUserid { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelleNo.Dto
+{
+    /// <summary>
+    /// Checks a customer code before it is used at registration.
+    /// </summary>
+    public class ValidateCustomerCodeRequest
+    {
+        public string CustomerCode { get; set; }
+    }
+}
