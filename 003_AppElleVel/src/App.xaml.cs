@@ -1,6 +1,4 @@
-using App_ElleVel.Resources.LanguageResource;
 using App_ElleVel.Services;
-using App_ElleVel.Services.Offline;
 using System;
 using System.Globalization;
 using System.Net.Http.Headers;
@@ -9,11 +7,9 @@ using ZXing.Net.Mobile.Forms;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using JalbeTra.Constants;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using App_ElleVel.Models;
-using App_ElleVel.Models.Offline;
 
 namespace App_ElleVel
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using JalbeTra;
-using SelleNo.Dto.WebMethods;
 
 namespace App_ElleVel.ViewModels.Dashboard
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using App_ElleVel.Extensions;
 using App_ElleVel.ViewModels.Consumptions;
 
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using App_ElleVel.CustomRenderer;
 using App_ElleVel.Models;
-using App_ElleVel.Utility;
 using App_ElleVel.ViewModels.Payment;
 using JalbeTra;
 using System;

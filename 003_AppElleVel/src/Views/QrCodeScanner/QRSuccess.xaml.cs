@@ -1,7 +1,6 @@
 using App_ElleVel.CustomRenderer;
 using App_ElleVel.Models;
 using App_ElleVel.Views.Contracts;
-using App_ElleVel.Views.Informations;
 using JalbeTra;
 using System;
 using Xamarin.Forms;

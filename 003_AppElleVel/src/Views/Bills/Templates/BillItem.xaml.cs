@@ -1,5 +1,4 @@
 using App_ElleVel.Models;
-using App_ElleVel.Utilities;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

@@ -5,9 +5,6 @@ using Xamarin.Forms.Xaml;
 using App_ElleVel.Views.Contracts;
 using App_ElleVel.Models;
 using App_ElleVel.Services;
-using App_ElleVel.Common.Constants;
-using App_ElleVel.Services.Localize;
-using App_ElleVel.Common.Enums;
 
 namespace App_ElleVel.Views.Dashboard.Templates
 {
