@@ -153,9 +153,6 @@ namespace App_ElleVel.ViewModels.Bills
 
                 if (response.Bills.Any())
                 {
-                    // Tutte le bollette (preferenze + non contratti) sono già pagate, le rimanenti (da contratti) dovranno essere verificate!
-                    response.Bills.ForEach(x => x.Payed = true);
-
                     this.Bills = new ObservableCollection<Bill>(response.Bills.OrderByDescending(b => b.EmissionDate)
                         .ToList().ConvertAll(x => x.ConvertTo<Bill>()));
                 }

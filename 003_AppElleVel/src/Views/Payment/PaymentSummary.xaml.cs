@@ -35,7 +35,7 @@ namespace App_ElleVel.Views.Payment
                 // block always clears it.
                 _viewModel.IsLoading = true;
 
-                var response = await App.ServiceManager.Client.PostAsync(new GetBillPaymentUrl { SuccessUrl = "https://payments.example/paymentcomplete", ErrorUrl = "https://payments.example/PaymentError", BillsToPay = _viewModel.BillsToPay.Select(b => new BillPaymentInfo { BillNumber = b.BillNumber, BillType = b.BillType, BillYear = b.BillYear}).ToList() });
+                var response = await App.ServiceManager.Client.PostAsync(new GetBillPaymentUrl { SuccessUrl = App.PAYMENTCOMPLETEURL, ErrorUrl = App.PAYMENTERRORURL, BillsToPay = _viewModel.BillsToPay.Select(b => new BillPaymentInfo { BillNumber = b.BillNumber, BillType = b.BillType, BillYear = b.BillYear}).ToList() });
                 if (!string.IsNullOrEmpty(response.Url))
                 {
                     // The bills go over as a list so the web view gets its own copy of the

@@ -42,7 +42,7 @@ namespace App_ElleVel.Views.Payment {
 
                     string message = string.Empty;
 
-                    if (args.Url.StartsWith("https://energywebservices.example/paymentcomplete", StringComparison.Ordinal)) {
+                    if (args.Url.StartsWith(App.PAYMENTCOMPLETEURL, StringComparison.Ordinal)) {
                         Navigation.RemovePage(Navigation.NavigationStack.ElementAt(Navigation.NavigationStack.Count - 2));
 
                         message = "Il pagamento è avvenuto con successo.";
@@ -58,7 +58,7 @@ namespace App_ElleVel.Views.Payment {
 
                         await Navigation.PopAsync();
                     }
-                    else if (args.Url.StartsWith("https://energywebservices.example/PaymentError", StringComparison.Ordinal)) {
+                    else if (args.Url.StartsWith(App.PAYMENTERRORURL, StringComparison.Ordinal)) {
                         string errorMessage = string.Empty;
 
                         string[] codeResponse = args.Url.Split(new string[] { "responseCode=" }, StringSplitOptions.RemoveEmptyEntries);
