@@ -1,12 +1,13 @@
 using System;
 using JalbeTra;
+using ServiceStack;
 
 namespace SelleNo.Dto
 {
     /// <summary>
     /// Same key as a bill plus the customer code of its contract.
     /// </summary>
-    public class DownloadBillPdf
+    public class DownloadBillPdf : IReturn<DownloadBillPdfResponse>
     {
         public Guid UserId { get; set; }
         public int BillYear { get; set; }

@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
+using ServiceStack;
 
 namespace SelleNo.Dto
 {
     /// <summary>
     /// Pays one or more bills at once; the gateway returns to SuccessUrl or ErrorUrl.
     /// </summary>
-    public class GetBillPaymentUrl
+    public class GetBillPaymentUrl : IReturn<GetBillPaymentUrlResponse>
     {
         public Guid UserId { get; set; }
         public string ErrorUrl { get; set; }

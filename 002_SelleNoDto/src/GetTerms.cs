@@ -1,12 +1,13 @@
 using JalbeTra;
 using System;
+using ServiceStack;
 
 namespace SelleNo.Dto
 {
     /// <summary>
     /// Reads the current terms, optionally for one account.
     /// </summary>
-    public class GetTerms
+    public class GetTerms : IReturn<GetTermsResponse>
     {
         /// <summary> Probabilmente non serve e non va bene l'UserId dell'utente (Eventuale) </summary>
         public Guid? UserId { get; set; }

@@ -1,11 +1,12 @@
 using System;
+using ServiceStack;
 
 namespace SelleNo.Dto
 {
     /// <summary>
     /// Reads the personal data of one account.
     /// </summary>
-    public class GetUserData
+    public class GetUserData : IReturn<GetUserDataResponse>
     {
         public string ApiToken { get; set; }
         public Guid UserId { get; set; }
