@@ -25,6 +25,7 @@ namespace App_ElleVel.Views.Menu
             nameSurname.Text = App.IsUserLoggedIn ? (!string.IsNullOrWhiteSpace(App.ServiceManager.Session.DisplayName) ?  App.ServiceManager.Session.DisplayName : App.ServiceManager.Session.UserAuthName) : null;
 
             ObservableCollection<MenuPageContainerMenuItem> menuItems = new ObservableCollection<MenuPageContainerMenuItem>();
+            menuItems.Add(new MenuPageContainerMenuItem { Title = "Dashboard", BackgroundColor = "#0b80b0", TextColor = "#fff", TargetType = typeof(App_ElleVel.Views.Dashboard.Dashboard), SeparatorIsVisible = true });
             menuItems.Add(new MenuPageContainerMenuItem { Title = "Modifica Account", BackgroundColor = "#109ed9", TextColor = "#fff", TargetType = typeof(ModifyDallerixID), SeparatorIsVisible = false });
             menuItems.Add(new MenuPageContainerMenuItem { Title = "I Tuoi Contratti", BackgroundColor = "#0b80b0", TextColor = "#fff", TargetType = typeof(ContractsList), SeparatorIsVisible = true });
             menuItems.Add(new MenuPageContainerMenuItem { Title = "Le Tue Bollette", BackgroundColor = "#0b80b0", TextColor = "#fff", TargetType = typeof(AllBills), SeparatorIsVisible = true });
