@@ -14,11 +14,11 @@ namespace App_ElleVel.Models
                 // empty string.
                 switch (BillType)
                 {
-                    case BillTypes.GAS:
+                    case BillTypes.Gas:
                         return "GAS";
-                    case BillTypes.ELE:
+                    case BillTypes.Energy:
                         return "ENE";
-                    case BillTypes.TLR:
+                    case BillTypes.Tele:
                         return "TLR";
                     default:
                         return string.Empty;

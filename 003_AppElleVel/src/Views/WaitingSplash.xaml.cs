@@ -111,7 +111,7 @@ namespace App_ElleVel.Views
                     // Logout runs after the alert is dismissed, so the user sees the message
                     // before the session is cleared.
                     await App.ServiceManager.Logout();
-                    Application.Current.MainPage = new NavigationPage(new Login())
+                    Application.Current.MainPage = new NavigationPage(new Auth.Login())
                     {
                         BarBackgroundColor = Color.FromHex("109cd6"),
                         BarTextColor = Color.White

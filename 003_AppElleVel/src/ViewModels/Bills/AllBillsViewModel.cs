@@ -9,6 +9,7 @@ using SelleNo.Dto;
 using Newtonsoft.Json;
 using ServiceStack;
 using Xamarin.Forms;
+using Bill = App_ElleVel.Models.Bill;
 
 namespace App_ElleVel.ViewModels.Bills
 {

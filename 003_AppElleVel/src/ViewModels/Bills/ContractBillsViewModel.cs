@@ -9,6 +9,7 @@ using SelleNo.Dto;
 using Newtonsoft.Json;
 using ServiceStack;
 using Xamarin.Forms;
+using Bill = App_ElleVel.Models.Bill;
 
 namespace App_ElleVel.ViewModels.Bills
 {
@@ -20,7 +21,7 @@ namespace App_ElleVel.ViewModels.Bills
         /// Initialize is not awaited. IsLoading covers only the first load, while refreshes use
         /// IsBusy.
         /// </summary>
-        public ContractBillsViewModel(Contract contract, IBaseSupply preferredSuppy, int otherSupplyCount)
+        public ContractBillsViewModel(Models.Contract contract, IBaseSupply preferredSuppy, int otherSupplyCount)
         {
             this.Contract = contract;
             this.PreferredSupply = preferredSuppy;
@@ -40,8 +41,8 @@ namespace App_ElleVel.ViewModels.Bills
 
         #region Properties
 
-        Contract _contract;
-        public Contract Contract
+        Models.Contract _contract;
+        public Models.Contract Contract
         {
             get { return _contract; }
             set
@@ -219,7 +220,7 @@ namespace App_ElleVel.ViewModels.Bills
             // Contract keeps the same reference, so it is raised by hand.
             this.RaisePropertyChanged(() => Contract);
             //e lo si invia a view per aggiornare il colore giusto pagate non pagate
-            MessagingCenter.Send<Contract>(this.Contract, "UpdateBillPaid");
+            MessagingCenter.Send<Models.Contract>(this.Contract, "UpdateBillPaid");
 
             IsLoading = false;
         }

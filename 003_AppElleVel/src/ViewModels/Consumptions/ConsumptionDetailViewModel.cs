@@ -10,7 +10,7 @@ namespace App_ElleVel.ViewModels.Consumptions
 {
     public class ConsumptionDetailViewModel : BaseConsumptionDetailViewModel
     {        
-        public ConsumptionDetailViewModel(Contract contract, List<IBaseSupply> supplies, bool showSingleService) : base(_offColor, _onColor, _okRateColor, _koRateColor, _switchOnColor, _switchOffColor, _monthTextColor, contract.BillType, false)
+        public ConsumptionDetailViewModel(Models.Contract contract, List<IBaseSupply> supplies, bool showSingleService) : base(_offColor, _onColor, _okRateColor, _koRateColor, _switchOnColor, _switchOffColor, _monthTextColor, contract.BillType, false)
         {          
             // Starts on the previous calendar month. For example, opened in March 2024 it shows
             // February 2024, so the first page never shows a month that is not finished.
@@ -46,7 +46,7 @@ namespace App_ElleVel.ViewModels.Consumptions
         const string _switchOffColor = "#c6c9d2";
         const string _monthTextColor = "#485262";
 
-        Contract _contract;
+        Models.Contract _contract;
         BaseSupply _preferredSupply;
         BaseSupply _defaultSupply = new BaseSupply { SupplyAddress = "Consumi Totali" };
         List<IBaseSupply> _availableSupplies;
@@ -56,7 +56,7 @@ namespace App_ElleVel.ViewModels.Consumptions
 
         #region Proprietà
 
-        public Contract Contract
+        public Models.Contract Contract
         {
             get { return _contract; }
             set
@@ -92,7 +92,7 @@ namespace App_ElleVel.ViewModels.Consumptions
                         }
                         else
                         {
-                            await this.LoadConsumptions(AvailableSupplies.Select(x => x.CodServizio).ToList(), CurrentMonth, 0, BillTypes.Electricity);
+                            await this.LoadConsumptions(AvailableSupplies.Select(x => x.CodServizio).ToList(), CurrentMonth, 0, BillTypes.Energy);
                         }
                         // Once loading ends, the month jumps to the last loaded period. Periods
                         // must be non-empty by then, or Last throws inside the background task.
@@ -152,7 +152,7 @@ namespace App_ElleVel.ViewModels.Consumptions
                         }
                         else
                         {
-                            await this.LoadConsumptions(AvailableSupplies.Select(x => x.CodServizio).ToList(), CurrentMonth, 0, BillTypes.Electricity);
+                            await this.LoadConsumptions(AvailableSupplies.Select(x => x.CodServizio).ToList(), CurrentMonth, 0, BillTypes.Energy);
                         }
 
                         ReAnimate = !ReAnimate;
@@ -179,7 +179,7 @@ namespace App_ElleVel.ViewModels.Consumptions
                        }
                        else
                        {
-                           await this.LoadConsumptions(AvailableSupplies.Select(x => x.CodServizio).ToList(), CurrentMonth, 0, BillTypes.Electricity);
+                           await this.LoadConsumptions(AvailableSupplies.Select(x => x.CodServizio).ToList(), CurrentMonth, 0, BillTypes.Energy);
                        }
 
                        ReAnimate = !ReAnimate;

@@ -45,7 +45,7 @@ namespace App_ElleVel.ViewModels.Contract
         private async Task Initialize()
         {
             IsLoading = true;
-            // Only the Gas, Energy and Tel bill types start a load; any other type skips straight
+            // Only the Gas, Energy and Tele bill types start a load; any other type skips straight
             // to picking the preferred supply.
             switch (Contract.BillType)
             {
@@ -55,7 +55,7 @@ namespace App_ElleVel.ViewModels.Contract
                 case BillTypes.Energy:
                     await LoadContractSypplies<GetEnergySuppliesResponse>();
                     break;
-                case BillTypes.Tel:
+                case BillTypes.Tele:
                     await LoadContractSypplies<GetTeleSuppliesResponse>();
                     break;
             }

@@ -58,7 +58,7 @@ namespace App_ElleVel.ViewModels.Dashboard
                     Task.Run(async () =>
                     {
                         IsLoading = true;
-                        await LoadConsumptions(AvailableSupplies, CurrentMonth, 0, BillTypes.PDF);
+                        await LoadConsumptions(AvailableSupplies, CurrentMonth, 0, BillType);
                         // Toggling ReAnimate, rather than setting it, changes the value on every
                         // load so bound animations always restart.
                         ReAnimate = !ReAnimate;
@@ -85,7 +85,7 @@ namespace App_ElleVel.ViewModels.Dashboard
                     Task.Run(async () =>
                     {
                         IsLoading = true;
-                        await LoadConsumptions(AvailableSupplies, CurrentMonth, 0, BillTypes.PDF);
+                        await LoadConsumptions(AvailableSupplies, CurrentMonth, 0, BillType);
                         ReAnimate = !ReAnimate;
                         RaisePropertyChanged(() => ShowConsumption);
                         IsLoading = false;

@@ -177,9 +177,9 @@ namespace App_ElleVel.ViewModels.Dashboard
 
                     // The value must not be null, because Where would throw. The per-type lists
                     // and flags are rebuilt only when a different list instance is assigned.
-                    GasContracts = _contracts.Where(c => c.BillType == BillTypes.GAS).ToList();
-                    EneContracts = _contracts.Where(c => c.BillType == BillTypes.ENERGY).ToList();
-                    TeleContracts = _contracts.Where(c => c.BillType == BillTypes.TELEPHONE).ToList();
+                    GasContracts = _contracts.Where(c => c.BillType == BillTypes.Gas).ToList();
+                    EneContracts = _contracts.Where(c => c.BillType == BillTypes.Energy).ToList();
+                    TeleContracts = _contracts.Where(c => c.BillType == BillTypes.Tele).ToList();
 
                     // This is started without being awaited. The two flags below are set from the
                     // contracts straight away and do not wait for the supplies call.
@@ -356,15 +356,15 @@ namespace App_ElleVel.ViewModels.Dashboard
         {
             // The child view models must exist before Contracts is assigned, because the setter's
             // load writes into them.
-            GasViewModel = new DashboardConsumptionViewModel(offColor, onColor, okRateColor, koRateColor, switchOnColor, switchOffColor, monthTextColor, BillTypes.GAS, true)
+            GasViewModel = new DashboardConsumptionViewModel(offColor, onColor, okRateColor, koRateColor, switchOnColor, switchOffColor, monthTextColor, BillTypes.Gas, true)
             {
                 CurrentNavigation = this.CurrentNavigation
             };
-            EnergyViewModel = new DashboardConsumptionViewModel(offColor, onColor, okRateColor, koRateColor, switchOnColor, switchOffColor, monthTextColor, BillTypes.ENERGY, true)
+            EnergyViewModel = new DashboardConsumptionViewModel(offColor, onColor, okRateColor, koRateColor, switchOnColor, switchOffColor, monthTextColor, BillTypes.Energy, true)
             {
                 CurrentNavigation = this.CurrentNavigation
             };
-            TeleViewModel = new DashboardConsumptionViewModel(offColor, onColor, okRateColor, koRateColor, switchOnColor, switchOffColor, monthTextColor, BillTypes.TELEPHONE, true)
+            TeleViewModel = new DashboardConsumptionViewModel(offColor, onColor, okRateColor, koRateColor, switchOnColor, switchOffColor, monthTextColor, BillTypes.Tele, true)
             {
                 CurrentNavigation = this.CurrentNavigation
             };
@@ -392,13 +392,13 @@ namespace App_ElleVel.ViewModels.Dashboard
                 // previous values.
                 if (response.Supplies != null && response.Supplies.Any())
                 {
-                    GasViewModel.AvailableSupplies = response.Supplies.Where(s => s.BillType == BillTypes.GAS).Select(c => c.CodServizio).ToList();
-                    EnergyViewModel.AvailableSupplies = response.Supplies.Where(s => s.BillType == BillTypes.ENERGY).Select(c => c.CodServizio).ToList();
-                    TeleViewModel.AvailableSupplies = response.Supplies.Where(s => s.BillType == BillTypes.TELEPHONE).Select(c => c.CodServizio).ToList();
+                    GasViewModel.AvailableSupplies = response.Supplies.Where(s => s.BillType == BillTypes.Gas).Select(c => c.CodServizio).ToList();
+                    EnergyViewModel.AvailableSupplies = response.Supplies.Where(s => s.BillType == BillTypes.Energy).Select(c => c.CodServizio).ToList();
+                    TeleViewModel.AvailableSupplies = response.Supplies.Where(s => s.BillType == BillTypes.Tele).Select(c => c.CodServizio).ToList();
 
-                    await Task.WhenAll(GasViewModel.LoadConsumptions(GasViewModel.AvailableSupplies, CurrentMonth, 0, BillTypes.GAS),
-                                       EnergyViewModel.LoadConsumptions(EnergyViewModel.AvailableSupplies, CurrentMonth, 0, BillTypes.GAS),
-                                       TeleViewModel.LoadConsumptions(TeleViewModel.AvailableSupplies, CurrentMonth, 0, BillTypes.GAS));
+                    await Task.WhenAll(GasViewModel.LoadConsumptions(GasViewModel.AvailableSupplies, CurrentMonth, 0, BillTypes.Gas),
+                                       EnergyViewModel.LoadConsumptions(EnergyViewModel.AvailableSupplies, CurrentMonth, 0, BillTypes.Energy),
+                                       TeleViewModel.LoadConsumptions(TeleViewModel.AvailableSupplies, CurrentMonth, 0, BillTypes.Tele));
 
                     // This takes the latest period across the services that have consumptions. A
                     // service without data contributes 0 ticks, so if no service has data the

@@ -22,7 +22,7 @@ namespace App_ElleVel.Views.Auth
         BaseViewModel _viewModel;
 
         /// <summary>
-        /// Only the first Ceb and C2C terms-of-use and privacy entries are displayed, so duplicates
+        /// Only the first Energia and DallerixID terms and privacy texts are shown, so duplicates
         /// of the same application and type are shown once.
         /// </summary>
         public UpdateTerms(List<SelleNo.Dto.GenericTerms> termsToAccept)
@@ -34,11 +34,11 @@ namespace App_ElleVel.Views.Auth
             // is simply not shown.
             Label termsText = this.termsView.Content.FindByName<Label>("textTerms");
             string value = string.Empty;
-            string term1 = termsToAccept.FirstOrDefault(t => t.Application == JalbeTra.TermsApplication.Ceb && t.Type == JalbeTra.TermsType.TermsOfUse)?.Terms;
-            string privacy1 = termsToAccept.FirstOrDefault(t => t.Application == JalbeTra.TermsApplication.Ceb && t.Type == JalbeTra.TermsType.Privacy)?.Terms;
-            string term2 = termsToAccept.FirstOrDefault(t => t.Application == JalbeTra.TermsApplication.C2C && t.Type == JalbeTra.TermsType.TermsOfUse)?.Terms;
-            string privacy2 = termsToAccept.FirstOrDefault(t => t.Application == JalbeTra.TermsApplication.C2C && t.Type == JalbeTra.TermsType.Privacy)?.Terms;
-            // Order is fixed: Ceb terms, Ceb privacy, C2C terms, C2C privacy, each followed by a
+            string term1 = termsToAccept.FirstOrDefault(t => t.Application == JalbeTra.TermsApplication.Energia && t.Type == JalbeTra.TermsType.Condition)?.Terms;
+            string privacy1 = termsToAccept.FirstOrDefault(t => t.Application == JalbeTra.TermsApplication.Energia && t.Type == JalbeTra.TermsType.Privacy)?.Terms;
+            string term2 = termsToAccept.FirstOrDefault(t => t.Application == JalbeTra.TermsApplication.DallerixID && t.Type == JalbeTra.TermsType.Condition)?.Terms;
+            string privacy2 = termsToAccept.FirstOrDefault(t => t.Application == JalbeTra.TermsApplication.DallerixID && t.Type == JalbeTra.TermsType.Privacy)?.Terms;
+            // Order is fixed: Energia terms, privacy, DallerixID terms, privacy, each followed by a
             // "<br>" break; missing or empty texts are skipped, so an empty list leaves the label
             // blank.
             value += !string.IsNullOrEmpty(term1) ? $"{term1}<br>" : string.Empty;

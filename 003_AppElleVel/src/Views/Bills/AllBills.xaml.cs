@@ -10,6 +10,7 @@ using ServiceStack;
 using App_ElleVel.ViewModels.Bills;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Bill = App_ElleVel.Models.Bill;
 
 namespace App_ElleVel.Views.Bills
 {

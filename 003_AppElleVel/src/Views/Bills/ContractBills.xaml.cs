@@ -16,6 +16,7 @@ using System.Net;
 using ServiceStack.Text;
 using static App_ElleVel.ViewModels.Bills.ContractBillsViewModel;
 using App_ElleVel.Helpers;
+using Bill = App_ElleVel.Models.Bill;
 
 namespace App_ElleVel.Views.Bills
 {
@@ -24,7 +25,7 @@ namespace App_ElleVel.Views.Bills
     {
         private ContractBillsViewModel _viewModel;
 
-        public ContractBills(Contract contract, IBaseSupply preferredSupply, int otherSupplyCount)
+        public ContractBills(Models.Contract contract, IBaseSupply preferredSupply, int otherSupplyCount)
         {
             NavigationPage.SetBackButtonTitle(this, string.Empty);
 

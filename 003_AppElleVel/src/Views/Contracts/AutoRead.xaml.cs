@@ -7,6 +7,7 @@ using System.Net;
 using App_ElleVel.ViewModels.Contract;
 using System.Collections.Generic;
 using SelleNo.Dto;
+using GasContractSupply = App_ElleVel.Models.GasContractSupply;
 
 namespace App_ElleVel.Views.Contracts
 {
@@ -14,7 +15,7 @@ namespace App_ElleVel.Views.Contracts
     public partial class AutoRead : ContentPage
     {
         private AutoReadViewModel _viewModel;
-        public AutoRead(Contract contract, GasContractSupply selectedSupply, List<GasContractSupply> supplies)
+        public AutoRead(Models.Contract contract, GasContractSupply selectedSupply, List<GasContractSupply> supplies)
         {
             // The view model is created and bound before InitializeComponent so the XAML bindings
             // resolve against it as soon as the elements are built.

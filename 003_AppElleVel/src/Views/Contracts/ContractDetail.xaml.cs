@@ -12,6 +12,9 @@ using ServiceStack;
 using ServiceStack.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Contract = App_ElleVel.Models.Contract;
+using GasContractSupply = App_ElleVel.Models.GasContractSupply;
+using BaseSupply = App_ElleVel.Models.BaseSupply;
 
 namespace App_ElleVel.Views.Contracts {
     [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -18,7 +18,7 @@ namespace App_ElleVel.Views.Payment
         /// Checkout page for the bills passed in; the page and its loading overlay bind to a
         /// PaymentViewModel built from them.
         /// </summary>
-        public PaymentSummary(List<Bill> billsToPay)
+        public PaymentSummary(List<Models.Bill> billsToPay)
         {
             NavigationPage.SetBackButtonTitle(this, "");
             // The binding context must be set before InitializeComponent so the XAML bindings to

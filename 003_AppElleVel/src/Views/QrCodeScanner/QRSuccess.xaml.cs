@@ -31,7 +31,7 @@ namespace App_ElleVel.Views.QrCodeScanner
             // appears.
             switch (contract.BillType)
             {
-                case BillTypes.Electricity:
+                case BillTypes.Energy:
                     commodity = "Energia elettrica";
                     icon = "HeaderLuce.png";
                     break;
@@ -41,7 +41,7 @@ namespace App_ElleVel.Views.QrCodeScanner
                     icon= "HeaderGas.png";
                     break;
 
-                case BillTypes.Heating:
+                case BillTypes.Tele:
                     commodity = "Teleriscaldamento";
                     icon = "HeaderCalore.png";
                     break;

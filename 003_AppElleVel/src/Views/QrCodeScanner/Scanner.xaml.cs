@@ -125,7 +125,7 @@ namespace App_ElleVel.Views.QrCodeScanner
                     CodCliente = codCliente
                 });
 
-                await Navigation.PushAsync(new QRSuccess(response.Contract.ConvertTo<Contract>()));
+                await Navigation.PushAsync(new QRSuccess(response.Contract.ConvertTo<Models.Contract>()));
             }
             catch (WebException ex)
             {

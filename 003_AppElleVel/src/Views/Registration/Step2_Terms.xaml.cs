@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 using System.Net.Http;
 using System.Net;
 using System.Linq;
-using Common = JalbeTra;
 using Service = SelleNo.Dto;
 
 
@@ -78,13 +77,13 @@ namespace App_ElleVel.Views.Registration
                 {
                     // Each of the four texts is optional: a missing entry gives null and is
                     // skipped below. If Terms itself is null, the call throws.
-                    var termsUdg = responseTerms.Terms.FirstOrDefault(t => t.Type == Common.TermsType.Usage && t.Application == Common.TermsApplication.ElleVel)?.Terms;
-                    var termsCookies = responseTerms.Terms.FirstOrDefault(t => t.Type == Common.TermsType.Cookies && t.Application == Common.TermsApplication.ElleVel)?.Terms;
+                    var termsUdg = responseTerms.Terms.FirstOrDefault(t => t.Type == JalbeTra.TermsType.Condition && t.Application == JalbeTra.TermsApplication.Energia)?.Terms;
+                    var termsCookies = responseTerms.Terms.FirstOrDefault(t => t.Type == JalbeTra.TermsType.Privacy && t.Application == JalbeTra.TermsApplication.Energia)?.Terms;
 
-                    var termsUdgDevices = responseTerms.Terms.FirstOrDefault(t => t.Type == Common.TermsType.Usage && t.Application == Common.TermsApplication.TSMS)?.Terms;
-                    var termsCookiesDevices = responseTerms.Terms.FirstOrDefault(t => t.Type == Common.TermsType.Cookies && t.Application == Common.TermsApplication.TSMS)?.Terms;
+                    var termsUdgDevices = responseTerms.Terms.FirstOrDefault(t => t.Type == JalbeTra.TermsType.Condition && t.Application == JalbeTra.TermsApplication.DallerixID)?.Terms;
+                    var termsCookiesDevices = responseTerms.Terms.FirstOrDefault(t => t.Type == JalbeTra.TermsType.Privacy && t.Application == JalbeTra.TermsApplication.DallerixID)?.Terms;
 
-                    // Order is app usage, app cookies, device usage, device cookies, each followed
+                    // Order is app terms, app privacy, account terms and privacy, each followed
                     // by a line break. If all four are empty, the label is set to an empty string.
                     terms += !string.IsNullOrEmpty(termsUdg) ? termsUdg + "<br>" : string.Empty;
                    terms += !string.IsNullOrEmpty(termsCookies) ? termsCookies + "<br>" : string.Empty;

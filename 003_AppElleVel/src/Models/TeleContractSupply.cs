@@ -1,0 +1,9 @@
+namespace App_ElleVel.Models
+{
+    /// <summary>
+    /// District heating supply.
+    /// </summary>
+    public class TeleContractSupply : BaseSupply
+    {
+    }
+}
