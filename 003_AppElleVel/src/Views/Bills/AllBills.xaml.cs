@@ -107,7 +107,7 @@ namespace App_ElleVel.Views.Bills
                         {
                             CodCliente = billSelected.CodCliente
                         });
-                        await Navigation.PushAsync(new ContractDetail(contResponse.Contract.ConvertTo<Contract>(), false, false));
+                        await Navigation.PushAsync(new ContractDetail(contResponse.Contract.ConvertTo<Models.Contract>(), false, false));
                         break;
                 }
             }

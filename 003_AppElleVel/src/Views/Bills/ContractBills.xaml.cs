@@ -106,7 +106,7 @@ namespace App_ElleVel.Views.Bills
                         {
                             CodCliente = billSelected.CodCliente
                         });
-                        await Navigation.PushAsync(new ContractDetail(contractResult.Contract.ConvertTo<Contract>(), false, false));
+                        await Navigation.PushAsync(new ContractDetail(contractResult.Contract.ConvertTo<Models.Contract>(), false, false));
                         break;
                     default:
                         break;
