@@ -4,6 +4,7 @@ using Xamarin.Forms.Xaml;
 using App_ElleVel.CustomRenderer;
 using App_ElleVel.ViewModels.Offers;
 using App_ElleVel.Views.QrCodeScanner;
+using App_ElleVel.Views.Supports;
 using System.Threading.Tasks;
 
 

@@ -47,8 +47,7 @@ namespace App_ElleVel.Views.CommonTemplates
                     vatControl.IsVisible = false;
 
 
-                    surname.Next = businessName;
-                    businessName.Next = vat;
+                    surname.Next = cf;
 
 					_viewModel.UserData.IsPrivate = true;
 
@@ -59,7 +58,8 @@ namespace App_ElleVel.Views.CommonTemplates
                     businessName.IsVisible = true;
                     vatControl.IsVisible = true;
 
-                    surname.Next = cf;
+                    surname.Next = businessName;
+                    businessName.Next = vat;
 
 					_viewModel.UserData.IsPrivate = false;
 
