@@ -10,6 +10,7 @@ using ServiceStack;
 using App_ElleVel.ViewModels.Bills;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Bill = App_ElleVel.Models.Bill;
 
 namespace App_ElleVel.Views.Bills
 {
@@ -106,7 +107,7 @@ namespace App_ElleVel.Views.Bills
                         {
                             CodCliente = billSelected.CodCliente
                         });
-                        await Navigation.PushAsync(new ContractDetail(contResponse.Contract.ConvertTo<Contract>(), false, false));
+                        await Navigation.PushAsync(new ContractDetail(contResponse.Contract.ConvertTo<Models.Contract>(), false, false));
                         break;
                 }
             }
