@@ -27,7 +27,7 @@ namespace App_ElleVel.CustomRenderer
 
         public Color TintColor { get => (Color)GetValue(TintColorProperty); set => SetValue(TintColorProperty, value); }
 
-        public IList<SegmentedControlOption> Children { get; }
+        public new IList<SegmentedControlOption> Children { get; }
 
         public int SelectedSegment { get; private set; }
 

@@ -29,7 +29,7 @@ namespace App_ElleVel.Charts.Objects
 
         public Segment()
         {
-            AbsoluteLayout.SetLayoutBounds(this, new Rectangle(0, 0, 1, 1));
+            AbsoluteLayout.SetLayoutBounds(this, new Xamarin.Forms.Rectangle(0, 0, 1, 1));
             AbsoluteLayout.SetLayoutFlags(this, AbsoluteLayoutFlags.All);
             Content = _arc;
             SizeChanged += (sender, e) => Draw();
