@@ -32,6 +32,7 @@ namespace FormsHost
         internal static readonly List<object> Dialogs = new List<object>();
         static readonly List<string> _notes = new List<string>();
         static readonly HashSet<Page> _shown = new HashSet<Page>();
+        static Page _mainPage;
 
         /// <summary>The phone's storage folder: ELLEVEL_HOME, else ElleVel in the user's local data.</summary>
         public static string Home => Environment.GetEnvironmentVariable("ELLEVEL_HOME")
@@ -61,6 +62,7 @@ namespace FormsHost
             Invoke(() =>
             {
                 _shown.Clear();
+                _mainPage = null;
                 Dialogs.Clear();
                 createApp().SendStart();
             });
@@ -155,6 +157,14 @@ namespace FormsHost
         /// </summary>
         internal static void Reconcile()
         {
+            // A new MainPage replaces the whole screen, modal pages included, as on a phone.
+            var app = Application.Current;
+            if (app?.MainPage != _mainPage)
+            {
+                if (_mainPage != null)
+                    while (app.NavigationProxy.ModalStack.Count > 0) app.NavigationProxy.PopModalAsync(false);
+                _mainPage = app?.MainPage;
+            }
             for (int round = 0; round < 10; round++)
             {
                 var visible = VisiblePages();
