@@ -1,8 +1,10 @@
 // Device stand-in: the phone's screen and touch, as text. Render prints what the current page
 // shows (title, toolbar, labels, entries, buttons, switches, pickers, list rows, tappable views, web
 // pages, the camera) and any open alert; Execute takes one touch command:
-//   show | type NAME TEXT | tap NAME-or-TEXT | toggle NAME | pick NAME INDEX | answer TEXT | back
-//   | scan TEXT | wait [SECONDS] | quit
+//   show | type NAME TEXT | enter NAME | tap NAME-or-TEXT | toggle NAME | pick NAME INDEX | answer TEXT
+//   | back | pull NAME | scan TEXT | wait [SECONDS] | quit
+// An entry with neither x:Name nor placeholder is named "entry"; a picker opened by Focus() is a
+// dialog that "answer ITEM" or "back" closes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -82,6 +84,8 @@ namespace FormsHost
             {
                 case "type": return Act(Find(args[0], "entry"), args[0], arg2);
                 case "tap": return Act(Find(rest, "button", "tap", "row", "toolbar", "link"), rest, null);
+                case "enter": return Act(Find(rest, "entry"), rest, "\n");
+                case "pull": return Act(Find(rest, "list"), rest, null);
                 case "toggle": return Act(Find(rest, "switch"), rest, null);
                 case "pick": return Act(Find(args[0], "picker"), args[0], arg2);
                 case "scan": return Act(_targets.FirstOrDefault(t => t.Kind == "camera"), "camera", rest);
@@ -117,6 +121,7 @@ namespace FormsHost
                 case AlertArguments alert: return new[] { alert.Accept, alert.Cancel }.Where(c => c != null);
                 case ActionSheetArguments sheet: return sheet.Buttons.Concat(new[] { sheet.Destruction, sheet.Cancel }).Where(c => c != null);
                 case PromptArguments prompt: return new[] { "(text)", prompt.Cancel };
+                case Picker picker: return picker.Items;
                 default: return new string[0];
             }
         }
@@ -135,6 +140,7 @@ namespace FormsHost
                 case AlertArguments alert: alert.SetResult(choice == alert.Accept); break;
                 case ActionSheetArguments sheet: sheet.SetResult(choice); break;
                 case PromptArguments prompt: prompt.SetResult(choice == prompt.Cancel ? null : text); break;
+                case Picker picker: picker.SelectedIndex = picker.Items.IndexOf(choice); Unfocus(picker); break;
             }
             return null;
         }
@@ -149,6 +155,7 @@ namespace FormsHost
                 (dialog as AlertArguments)?.SetResult(false);
                 (dialog as ActionSheetArguments)?.SetResult(null);
                 (dialog as PromptArguments)?.SetResult(null);
+                if (dialog is Picker picker) Unfocus(picker);
                 return null;
             }
             var top = Phone.TopPage();
@@ -189,6 +196,7 @@ namespace FormsHost
                     case AlertArguments alert: Line($"[alert] {alert.Title}: {alert.Message}"); break;
                     case ActionSheetArguments sheet: Line($"[sheet] {sheet.Title}"); break;
                     case PromptArguments prompt: Line($"[prompt] {prompt.Title}: {prompt.Message} [{prompt.Placeholder}]"); break;
+                    case Picker picker: Line($"[picker] {picker.Title}"); break;
                 }
                 Line($"  answers: {string.Join(" / ", Choices(dialog))}");
             }
@@ -285,7 +293,7 @@ namespace FormsHost
                     return;
                 case InputView input:
                     var text = (input as Entry)?.IsPassword == true ? new string('*', input.Text?.Length ?? 0) : input.Text;
-                    Show("entry", name, input.Placeholder, Add("entry", name, value => Type(input, value), input), $"[{input.Placeholder}] {text}");
+                    Show("entry", name, input.Placeholder ?? "entry", Add("entry", name, value => Type(input, value), input), $"[{input.Placeholder}] {text}");
                     return;
                 case Switch toggle:
                     Show("switch", name, toggle.IsToggled ? "on" : "off", Add("switch", name, _ => toggle.IsToggled = !toggle.IsToggled, toggle));
@@ -332,11 +340,20 @@ namespace FormsHost
 
         static void Type(InputView input, string text)
         {
+            // The keyboard's return key ("enter NAME"): the entry completes (Completed).
+            if (text == "\n")
+            {
+                (input as Entry)?.SendCompleted();
+                return;
+            }
             // A phone focuses the field, takes the keys and leaves it when the next touch lands elsewhere.
             ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
             input.Text = text;
             ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
+
+        /// <summary>The picker's list closes: it loses the focus (Unfocused).</summary>
+        static void Unfocus(Picker picker) => ((IElementController)picker).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
 
         static void Scan(View camera, string text)
         {
@@ -360,6 +377,8 @@ namespace FormsHost
 
         void RenderList(ListView list, string name)
         {
+            // Pull to refresh ("pull NAME", or "pull list" for a list without x:Name).
+            if (list.IsPullToRefreshEnabled) Add("list", name, _ => ((IListViewController)list).SendRefreshing(), list).Texts.Add("list");
             if (list.Header is View header) Render(header);
             int index = 0;
             foreach (var cell in ((ITemplatedItemsView<Cell>)list).TemplatedItems)

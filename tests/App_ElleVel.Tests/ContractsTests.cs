@@ -1,0 +1,111 @@
+using System;
+using App_ElleVel.Models;
+using JalbeTra;
+using Xunit;
+
+namespace App_ElleVel.Tests
+{
+    public class ContractsTests
+    {
+        static FormsHost.Screen SignedIn()
+        {
+            var screen = AppFixture.Start("mario.rossi", "Mario2024!");
+            screen.Execute("answer Chiudi");
+            return screen;
+        }
+
+        [Fact]
+        public void ContractsListDetailPreferredSupplyRemovalAndBills()
+        {
+            var s = SignedIn();
+            s.Execute("tap I Tuoi Contratti");
+            s.Execute("tap Gas Naturale Casa");
+            s.Execute("tap + Altri");
+            Assert.Contains("Via Roma 10 - box, Milano", s.Execute("answer box"));
+            s.Execute("back");
+            // The list, pulled again, shows the preferred supply the server now keeps.
+            Assert.Contains("Via Roma 10 - box, Milano", s.Execute("pull contracts"));
+
+            s.Execute("tap Luce Casa");
+            s.Execute("tap More");
+            s.Execute("answer Rimuovi");
+            var screen = s.Execute("answer Conferma");
+            Assert.Contains("(ContractsList)", screen);
+            Assert.DoesNotContain("Luce Casa", screen);
+
+            s.Execute("tap Teleriscaldamento Casa");
+            screen = s.Execute("tap Visualizza Bollette");
+            Assert.Contains("53001", screen);
+            Assert.DoesNotContain("51001", screen);
+        }
+
+        [Fact]
+        public void GasSelfReadingWarnsBelowTheLastValueAndSendsAGoodOne()
+        {
+            var s = SignedIn();
+            var screen = s.Execute("tap Dashboard");
+            // The main offer pops up a few seconds after the dashboard appears.
+            for (var i = 0; i < 20 && !screen.Contains("(MainOffer)"); i++) screen = s.Execute("wait 0.5");
+            s.Execute("tap CHIUDI");
+            s.Execute("tap Autolettura");
+            Assert.Contains("(AutoRead)", s.Execute("answer Continua"));
+
+            s.Execute("type entry 15000");
+            Assert.Contains("inferiore all'ultima autolettura", s.Execute("enter entry"));
+            s.Execute("answer Annulla");
+            s.Execute("type entry 15400");
+            Assert.Contains("[alert] Grazie", s.Execute("enter entry"));
+            screen = s.Execute("answer Ok");
+            Assert.Contains("(ContractDetail)", screen);
+            Assert.DoesNotContain("(busy)", screen);
+        }
+
+        [Fact]
+        public void AddContractByScanAndByTypedCodes()
+        {
+            var s = SignedIn();
+            s.Execute("tap I Tuoi Contratti");
+            s.Execute("tap More");
+            s.Execute("answer Aggiungi");
+            s.Execute("answer Continua");
+            Assert.Contains("QR code non riconosciuto", s.Execute("scan QR999999XXX"));
+            s.Execute("answer Ok");
+            Assert.Contains("Congratulazioni", s.Execute("scan QR300100GAS"));
+            Assert.Contains("Lungomare 8, Rimini", s.Execute("tap FINE"));
+
+            s.Execute("tap More");
+            s.Execute("answer Aggiungi");
+            s.Execute("answer Digita");
+            s.Execute("type qrcode QR300200ENE");
+            s.Execute("enter qrcode");
+            s.Execute("type codCliente 300200");
+            Assert.Contains("Congratulazioni", s.Execute("enter codCliente"));
+            var screen = s.Execute("tap FINE");
+            Assert.Contains("Corso Italia 5, Torino", screen);
+            Assert.Contains("Lungomare 8, Rimini", screen);
+        }
+
+        [Fact]
+        public void ReadingWindowFlags()
+        {
+            var today = DateTime.Today;
+            GasContractSupply Gas(int from, int to, DateTime? read) =>
+                new GasContractSupply { AutoReadPeriodStart = today.AddDays(from), AutoReadPeriodEnd = today.AddDays(to), AutoReadDate = read };
+
+            // Open window: due until a reading falls in it, then a new reading overrides it.
+            Assert.True(Gas(-5, 5, today.AddYears(-1)).IsTimeToAutoRead);
+            Assert.False(Gas(-5, 5, null).OverrideAutoRead);
+            Assert.True(Gas(-5, 5, today.AddDays(-5)).OverrideAutoRead);
+            Assert.False(Gas(-5, 5, DateTime.Now).IsTimeToAutoRead);
+            // Its first and last days count; a future, past or endless window is closed.
+            Assert.True(Gas(0, 0, null).IsTimeToAutoRead);
+            Assert.False(Gas(1, 9, null).IsTimeToAutoRead);
+            Assert.False(Gas(-9, -1, null).IsTimeToAutoRead);
+            Assert.False(new GasContractSupply { AutoReadPeriodStart = today }.IsTimeToAutoRead);
+
+            Assert.True(new Contract { BillType = BillTypes.Gas, AutoReadPeriodStart = today, AutoReadPeriodEnd = today }.IsTimeToAutoread);
+            Assert.False(new Contract { BillType = BillTypes.Energy, AutoReadPeriodStart = today, AutoReadPeriodEnd = today }.IsTimeToAutoread);
+            Assert.False(new Contract { BillType = BillTypes.Gas, AutoReadPeriodStart = today }.IsTimeToAutoread);
+        }
+    }
+}
