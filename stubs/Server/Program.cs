@@ -35,8 +35,18 @@ app.MapPost("/json/{kind:regex(^(reply|oneway)$)}/{name}", async (HttpContext ct
     return json == null ? Results.NoContent() : Results.Text(json, "application/json", statusCode: status);
 });
 
-// The card-payment page: unpaid unless a test authorized the order through /stub/authorize.
+// The card-payment page: the order's total and a "Paga" link standing in for the card form (the
+// phone stand-in submits no forms), so a test can authorize the order it shows before paying.
 app.MapGet("/pay/{id}", (string id) =>
+{
+    lock (store)
+    {
+        if (!store.Orders.TryGetValue(id, out var order)) return Results.Content(Files.Page("Ordine non trovato", ""), "text/html", statusCode: 404);
+        return Results.Content(Files.Page("Ordine " + id, $"<p>Importo {order.Bills.Sum(b => b.Amount):0.00} EUR</p>\n<p><a href=\"/pay/{id}/confirm\">Paga</a></p>"), "text/html");
+    }
+});
+// Paying: unpaid unless a test authorized the order through /stub/authorize.
+app.MapGet("/pay/{id}/confirm", (string id) =>
 {
     lock (store)
     {

@@ -1,0 +1,69 @@
+using System.IO;
+using System.Threading.Tasks;
+using System.Text.RegularExpressions;
+using FormsHost;
+using Xunit;
+
+namespace App_ElleVel.Tests
+{
+    public class BillsTests
+    {
+        [Fact]
+        public void AllBillsNewestFirstDownloadABillsPdfAndOpenItsContract()
+        {
+            var screen = AppFixture.Start("mario.rossi", "Mario2024!");
+            screen.Execute("answer Chiudi");
+            var shown = screen.Execute("tap Le Tue Bollette");
+            Assert.True(shown.IndexOf("51001") < shown.IndexOf("52001") && shown.IndexOf("52001") < shown.IndexOf("51006"));
+
+            screen.Execute("tap 53001");
+            shown = screen.Execute("answer Scarica PDF Bolletta");
+            var pdf = Regex.Match(shown, @"\[opened\] file://(\S+53001\.pdf)").Groups[1].Value;
+            Assert.StartsWith("%PDF", File.ReadAllText(pdf));
+
+            screen.Execute("tap 51001");
+            shown = screen.Execute("answer Apri dettaglio Contratto");
+            Assert.Contains("(ContractDetail)", shown);
+            Assert.Contains("Gas Naturale Casa", shown);
+        }
+
+        [Fact]
+        public void PayingAContractsBillsIsRefusedUnlessAuthorised()
+        {
+            var screen = PayContractBills();
+            var shown = screen.Execute("tap Paga");
+            Assert.Contains("Autorizzazione Negata", shown);
+            shown = screen.Execute("tap FINE");
+            Assert.Contains("(ContractBills)", shown);
+            Assert.Contains("PAGA TUTTO", shown);
+        }
+
+        [Fact]
+        public async Task PayingAContractsBillsOnceAuthorisedMarksThemPaid()
+        {
+            var screen = PayContractBills();
+            var order = Regex.Match(screen.Execute("show"), @"payments\.example/pay/(\w+)").Groups[1].Value;
+            (await AppFixture.Web.PostAsync("https://billing-api.example/stub/authorize/" + order, null)).EnsureSuccessStatusCode();
+            Assert.Contains("Il pagamento è avvenuto con successo.", screen.Execute("tap Paga"));
+            Assert.DoesNotContain("PAGA TUTTO", screen.Execute("tap FINE"));
+
+            screen.Execute("back");
+            var shown = screen.Execute("tap Visualizza Bollette");
+            Assert.Contains("51001", shown);
+            Assert.DoesNotContain("PAGA TUTTO", shown);
+        }
+
+        /// <summary>Contract 100100's bills, PAGA TUTTO on its two unpaid ones, PAGA ORA: the payment page.</summary>
+        static Screen PayContractBills()
+        {
+            var screen = AppFixture.Start("mario.rossi", "Mario2024!");
+            screen.Execute("answer Chiudi");
+            screen.Execute("tap 51001");
+            screen.Execute("answer Apri dettaglio Contratto");
+            screen.Execute("tap Visualizza Bollette");
+            Assert.Contains("366,70", screen.Execute("tap PAGA TUTTO"));
+            Assert.Contains("(PaymentWebView)", screen.Execute("tap PAGA ORA"));
+            return screen;
+        }
+    }
+}
