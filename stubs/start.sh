@@ -6,11 +6,12 @@ cd "$(dirname "$0")/.."
 bash stubs/Server/setup.sh >&2
 dotnet build -v q -nologo stubs/Server >&2
 dotnet build -v q -nologo 003_AppElleVel/Host >&2
-dotnet stubs/Server/bin/Debug/net10.0/Server.dll > "${TMPDIR:-/tmp}/ellevel-server.log" 2>&1 &
+log=$(mktemp)
+dotnet stubs/Server/bin/Debug/net10.0/Server.dll > "$log" 2>&1 &
 server=$!
-trap 'kill $server 2>/dev/null' EXIT
-until grep -q listening "${TMPDIR:-/tmp}/ellevel-server.log"; do
-  kill -0 $server || { cat "${TMPDIR:-/tmp}/ellevel-server.log" >&2; exit 1; }
+trap 'kill $server 2>/dev/null; rm -f "$log"' EXIT
+until grep -q listening "$log"; do
+  kill -0 $server || { cat "$log" >&2; exit 1; }
   sleep 0.2
 done
 dotnet 003_AppElleVel/Host/bin/Debug/net10.0/App_ElleVel.Host.dll
