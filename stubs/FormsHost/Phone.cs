@@ -64,6 +64,8 @@ namespace FormsHost
                 _shown.Clear();
                 _mainPage = null;
                 Dialogs.Clear();
+                // As a new process: the old app's handlers still waiting (on a dropped alert) no longer count.
+                Ui.Forget();
                 createApp().SendStart();
             });
             Settle();
@@ -203,7 +205,9 @@ namespace FormsHost
             Thread.Start();
         }
 
-        public bool Idle => _queue.Count == 0 && Volatile.Read(ref _operations) == 0;
+        public bool Idle => _queue.Count == 0 && Volatile.Read(ref _operations) <= 0;
+
+        public void Forget() => Interlocked.Exchange(ref _operations, 0);
 
         public override void Post(SendOrPostCallback d, object state) => _queue.Add(() => d(state));
 
