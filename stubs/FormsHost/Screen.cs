@@ -278,7 +278,9 @@ namespace FormsHost
             switch (element)
             {
                 case Label label:
-                    Show("label", name, label.Text ?? label.FormattedText?.ToString());
+                    var labelTaps = label.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+                    Show("label", name, label.Text ?? label.FormattedText?.ToString(),
+                        labelTaps.Count > 0 ? Add("tap", name, _ => labelTaps.ForEach(t => t.SendTapped(label)), label) : null);
                     return;
                 case Button button:
                     Show("button", name, button.Text, Add("button", name, _ => button.SendClicked(), button), button.Text + (button.IsEnabled ? "" : " (disabled)"));

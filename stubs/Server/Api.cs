@@ -408,7 +408,7 @@ public class Api(Store s)
             }
             case ConfirmPasswordResetByPhone q:
             {
-                var p = s.Pendings.FirstOrDefault(x => x.Kind == "reset" && x.To == q.PhoneNumber?.Trim() && x.Pin == q.SmsCode)
+                var p = s.Pendings.FirstOrDefault(x => x.Kind == "reset" && Store.Phone(x.To) == Store.Phone(q.PhoneNumber) && x.Pin == q.SmsCode)
                     ?? throw Bad("PIN non valido");
                 if (string.IsNullOrEmpty(q.NewPassword)) throw Bad("Nuova password mancante");
                 s.Pendings.Remove(p);

@@ -174,7 +174,10 @@ public class Store
         Data.Accounts.FirstOrDefault(a => string.Equals(a.Profile.Email, email.Trim(), StringComparison.OrdinalIgnoreCase));
 
     public Account ByPhone(string phone) => string.IsNullOrWhiteSpace(phone) ? null :
-        Data.Accounts.FirstOrDefault(a => a.Profile.PhoneNumber == phone.Trim());
+        Data.Accounts.FirstOrDefault(a => Phone(a.Profile.PhoneNumber) == Phone(phone));
+
+    /// <summary>A mobile number without spaces, dots and the +39 prefix, which the app's forms ask for and the seed leaves out.</summary>
+    public static string Phone(string p) => (p ?? "").Replace(" ", "").Replace(".", "") is var n && n.StartsWith("+39") ? n[3..] : n;
 
     public IEnumerable<ContractRec> ContractsOf(Account a) =>
         Data.Contracts.Where(r => r.Owner != null && string.Equals(r.Owner, a.Profile.Username, StringComparison.OrdinalIgnoreCase)).OrderBy(r => r.Contract.CodCliente);

@@ -48,6 +48,7 @@ namespace App_ElleVel.Views.Registration
                 case Action.EmailVerification:
                     hint.Text = "Inserisci la tua email per ricevere l'email con le istruzioni per la verifica.";
                     confirmButton.Text = "INVIA EMAIL DI VERIFICA";
+                    changeValidation.Text = "Vuoi effettuare la verifica tramite SMS invece che Email?";
                     pinEntry.IsVisible = false;
                     phoneEntry.IsVisible = false;
                     emailEntry.IsVisible = true;
@@ -58,6 +59,7 @@ namespace App_ElleVel.Views.Registration
                     emailEntry.IsVisible = false;
                     phoneEntry.IsVisible = true;
                     confirmButton.Text = "INVIA PIN DI VERIFICA";
+                    changeValidation.Text = "Vuoi effettuare la verifica tramite Email invece che SMS?";
                     break;
                 case Action.ReSendPin:
                     // Reads _viewModel, which is assigned only in OnBindingContextChanged; this
@@ -65,6 +67,7 @@ namespace App_ElleVel.Views.Registration
                     // already set.
                     hint.Text = $"Abbiamo inviato un SMS al numero {_viewModel.PhoneNumber}. Inserisci qui il PIN di verifica ricevuto.";
                     confirmButton.Text = "CONTINUA";
+                    changeValidation.Text = "Vuoi ricevere nuovamente il PIN di verifica?";
                     emailEntry.IsVisible = false;
                     phoneEntry.IsVisible = false;
                     pinEntry.IsVisible = true;
@@ -311,7 +314,14 @@ namespace App_ElleVel.Views.Registration
                                     Advertising = _viewModel.Marketing,
                                     Username = _viewModel.Username,
                                     Password = _viewModel.Password,
-                                    PhoneNumber = _viewModel.PhoneNumber
+                                    CustomerCode = _viewModel.CustomerCode,
+                                    BusinessName = _viewModel.DallerixUserdataRegisterViewModel.UserData.BusinessName,
+                                    CF = _viewModel.DallerixUserdataRegisterViewModel.UserData.CF,
+                                    IsPrivate = _viewModel.DallerixUserdataRegisterViewModel.UserData.IsPrivate.Value,
+                                    Name = _viewModel.DallerixUserdataRegisterViewModel.UserData.Name,
+                                    PhoneNumber = _viewModel.PhoneNumber,
+                                    Surname = _viewModel.DallerixUserdataRegisterViewModel.UserData.Surname,
+                                    Vat = _viewModel.DallerixUserdataRegisterViewModel.UserData.Vat,
                                 });
                             _newUserdId = result.Userid;
 
