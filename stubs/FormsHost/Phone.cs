@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Serialization;
 using System.Security.Cryptography;
@@ -28,7 +29,7 @@ namespace FormsHost
     public static class Phone
     {
         internal static UiThread Ui;
-        /// <summary>Open alerts, action sheets and prompts (AlertArguments, ActionSheetArguments, PromptArguments), oldest first.</summary>
+        /// <summary>Open alerts, action sheets, prompts and picker lists (AlertArguments, ActionSheetArguments, PromptArguments, Picker), oldest first.</summary>
         internal static readonly List<object> Dialogs = new List<object>();
         static readonly List<string> _notes = new List<string>();
         static readonly HashSet<Page> _shown = new HashSet<Page>();
@@ -186,6 +187,29 @@ namespace FormsHost
             foreach (var page in _shown.ToList())
             {
                 Web.AttachAll(page);
+                AttachPickers(page);
+            }
+        }
+
+        static readonly ConditionalWeakTable<Picker, object> _pickers = new ConditionalWeakTable<Picker, object>();
+
+        /// <summary>As the Android picker does: Focus() opens the picker's list as a dialog (shown even when the picker itself is hidden); closing it takes the focus away.</summary>
+        static void AttachPickers(Element element)
+        {
+            if (element is Picker picker && !_pickers.TryGetValue(picker, out _))
+            {
+                _pickers.Add(picker, null);
+                picker.FocusChangeRequested += (s, e) =>
+                {
+                    Dialogs.Remove(picker);
+                    if (e.Focus) Dialogs.Add(picker);
+                    ((IElementController)picker).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, e.Focus);
+                    e.Result = true;
+                };
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                if (!(child is Page)) AttachPickers(child);
             }
         }
     }

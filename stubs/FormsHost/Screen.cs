@@ -1,8 +1,10 @@
 // Device stand-in: the phone's screen and touch, as text. Render prints what the current page
 // shows (title, toolbar, labels, entries, buttons, switches, pickers, list rows, tappable views, web
 // pages, the camera) and any open alert; Execute takes one touch command:
-//   show | type NAME TEXT | tap NAME-or-TEXT | toggle NAME | pick NAME INDEX | answer TEXT | back
-//   | scan TEXT | wait [SECONDS] | quit
+//   show | type NAME TEXT | enter NAME | tap NAME-or-TEXT | toggle NAME | pick NAME INDEX | answer TEXT
+//   | back | pull NAME | scan TEXT | wait [SECONDS] | quit
+// An entry with neither x:Name nor placeholder is named "entry"; a picker opened by Focus() is a
+// dialog that "answer ITEM" or "back" closes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -82,11 +84,14 @@ namespace FormsHost
             {
                 case "type": return Act(Find(args[0], "entry"), args[0], arg2);
                 case "tap": return Act(Find(rest, "button", "tap", "row", "toolbar", "link"), rest, null);
+                case "enter": return Act(Find(rest, "entry"), rest, "\n");
+                case "pull": return Act(Find(rest, "list"), rest, null);
                 case "toggle": return Act(Find(rest, "switch"), rest, null);
                 case "pick": return Act(Find(args[0], "picker"), args[0], arg2);
                 case "scan": return Act(_targets.FirstOrDefault(t => t.Kind == "camera"), "camera", rest);
                 case "answer": return Answer(rest);
                 case "back": return Back();
+                case "swipe": return Act(_targets.FirstOrDefault(t => t.Kind == "carousel"), "carousel", rest);
                 default: return $"? unknown command '{verb}'";
             }
         }
@@ -117,6 +122,7 @@ namespace FormsHost
                 case AlertArguments alert: return new[] { alert.Accept, alert.Cancel }.Where(c => c != null);
                 case ActionSheetArguments sheet: return sheet.Buttons.Concat(new[] { sheet.Destruction, sheet.Cancel }).Where(c => c != null);
                 case PromptArguments prompt: return new[] { "(text)", prompt.Cancel };
+                case Picker picker: return picker.Items;
                 default: return new string[0];
             }
         }
@@ -135,6 +141,7 @@ namespace FormsHost
                 case AlertArguments alert: alert.SetResult(choice == alert.Accept); break;
                 case ActionSheetArguments sheet: sheet.SetResult(choice); break;
                 case PromptArguments prompt: prompt.SetResult(choice == prompt.Cancel ? null : text); break;
+                case Picker picker: picker.SelectedIndex = picker.Items.IndexOf(choice); Unfocus(picker); break;
             }
             return null;
         }
@@ -149,6 +156,7 @@ namespace FormsHost
                 (dialog as AlertArguments)?.SetResult(false);
                 (dialog as ActionSheetArguments)?.SetResult(null);
                 (dialog as PromptArguments)?.SetResult(null);
+                if (dialog is Picker picker) Unfocus(picker);
                 return null;
             }
             var top = Phone.TopPage();
@@ -189,6 +197,7 @@ namespace FormsHost
                     case AlertArguments alert: Line($"[alert] {alert.Title}: {alert.Message}"); break;
                     case ActionSheetArguments sheet: Line($"[sheet] {sheet.Title}"); break;
                     case PromptArguments prompt: Line($"[prompt] {prompt.Title}: {prompt.Message} [{prompt.Placeholder}]"); break;
+                    case Picker picker: Line($"[picker] {picker.Title}"); break;
                 }
                 Line($"  answers: {string.Join(" / ", Choices(dialog))}");
             }
@@ -281,11 +290,13 @@ namespace FormsHost
                     Show("label", name, label.Text ?? label.FormattedText?.ToString());
                     return;
                 case Button button:
-                    Show("button", name, button.Text, Add("button", name, _ => button.SendClicked(), button), button.Text + (button.IsEnabled ? "" : " (disabled)"));
+                    // A button showing only an image (the month arrows) goes by the image's file name.
+                    var caption = string.IsNullOrEmpty(button.Text) ? (button.ImageSource as FileImageSource)?.File : button.Text;
+                    Show("button", name, caption, Add("button", name, _ => button.SendClicked(), button), caption + (button.IsEnabled ? "" : " (disabled)"));
                     return;
                 case InputView input:
                     var text = (input as Entry)?.IsPassword == true ? new string('*', input.Text?.Length ?? 0) : input.Text;
-                    Show("entry", name, input.Placeholder, Add("entry", name, value => Type(input, value), input), $"[{input.Placeholder}] {text}");
+                    Show("entry", name, input.Placeholder ?? "entry", Add("entry", name, value => Type(input, value), input), $"[{input.Placeholder}] {text}");
                     return;
                 case Switch toggle:
                     Show("switch", name, toggle.IsToggled ? "on" : "off", Add("switch", name, _ => toggle.IsToggled = !toggle.IsToggled, toggle));
@@ -322,6 +333,8 @@ namespace FormsHost
             if (taps?.Count > 0)
             {
                 tappable = Open(Add("tap", name, _ => taps.ForEach(t => t.SendTapped(view)), view), $"tappable{(name == null ? "" : " " + name)}:");
+                // A tappable image (the supply chooser icon) goes by its file name.
+                if (element is Image image && image.Source is FileImageSource file) Show("image", null, file.File);
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
             {
@@ -332,11 +345,20 @@ namespace FormsHost
 
         static void Type(InputView input, string text)
         {
+            // The keyboard's return key ("enter NAME"): the entry completes (Completed).
+            if (text == "\n")
+            {
+                (input as Entry)?.SendCompleted();
+                return;
+            }
             // A phone focuses the field, takes the keys and leaves it when the next touch lands elsewhere.
             ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
             input.Text = text;
             ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
+
+        /// <summary>The picker's list closes: it loses the focus (Unfocused).</summary>
+        static void Unfocus(Picker picker) => ((IElementController)picker).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
 
         static void Scan(View camera, string text)
         {
@@ -360,6 +382,8 @@ namespace FormsHost
 
         void RenderList(ListView list, string name)
         {
+            // Pull to refresh ("pull NAME", or "pull list" for a list without x:Name).
+            if (list.IsPullToRefreshEnabled) Add("list", name, _ => ((IListViewController)list).SendRefreshing(), list).Texts.Add("list");
             if (list.Header is View header) Render(header);
             int index = 0;
             foreach (var cell in ((ITemplatedItemsView<Cell>)list).TemplatedItems)
@@ -377,19 +401,35 @@ namespace FormsHost
             if (list.Footer is View footer) Render(footer);
         }
 
-        /// <summary>A carousel's items, each drawn through its template.</summary>
+        /// <summary>A carousel's items, each drawn through its template. A carousel of several shows only
+        /// the one at its Position, as a phone does; "swipe left" brings the next, "swipe right" the previous.</summary>
         void RenderItems(ItemsView items)
         {
-            int row = 0;
-            foreach (var item in items.ItemsSource ?? new object[0])
+            var all = (items.ItemsSource ?? new object[0]).Cast<object>().ToList();
+            var shown = items is CarouselView carousel && all.Count > 1 ? Math.Max(0, Math.Min(carousel.Position, all.Count - 1)) : -1;
+            if (shown >= 0)
             {
-                Line($"item {++row}:");
+                Line($"carousel: {shown + 1} of {all.Count}");
+                Add("carousel", null, way => Swipe((CarouselView)items, all, shown + (way == "right" ? -1 : 1)));
+            }
+            int row = 0;
+            foreach (var item in all)
+            {
+                if (++row != shown + 1 && shown >= 0) continue;
+                Line($"item {row}:");
                 _indent++;
                 var view = ItemView(items, item);
                 if (view != null) Render(view);
                 else Show("item", null, item?.ToString());
                 _indent--;
             }
+        }
+
+        static void Swipe(CarouselView carousel, List<object> all, int position)
+        {
+            if (position < 0 || position >= all.Count) return;
+            carousel.Position = position;
+            carousel.CurrentItem = all[position];
         }
 
         /// <summary>An item's view made from the ItemTemplate (or its selector) once and kept, as a phone keeps it while shown.</summary>

@@ -181,12 +181,14 @@ public class Api(Store s)
             }
             case GetMonthlyConsumption q:
             {
-                var (r, sp) = OwnedSupply(u, q.CodServizio);
+                // A code none of the user's supplies has (the app's "Consumi Totali" entry sends 0
+                // with the real ones) finds no readings, as a query with no rows: months without data.
+                var (r, sp) = s.ContractsOf(u).SelectMany(c => c.Supplies.Select(x => (c, x))).FirstOrDefault(x => x.x.CodServizio == q.CodServizio);
                 var end = new DateTime(q.Period.Year, q.Period.Month, 1);
                 var months = new Dictionary<DateTime, Consumption>();
                 for (var i = 12; i >= 0; i--)
                 {
-                    var used = s.Usage(r, sp, end.AddMonths(-i));
+                    var used = r == null ? null : s.Usage(r, sp, end.AddMonths(-i));
                     if (used != null || q.FetchWithNoData) months[end.AddMonths(-i)] = used ?? new Consumption();
                 }
                 return new GetMonthlyConsumptionResponse { Consumptions = months };
