@@ -91,6 +91,7 @@ namespace FormsHost
                 case "scan": return Act(_targets.FirstOrDefault(t => t.Kind == "camera"), "camera", rest);
                 case "answer": return Answer(rest);
                 case "back": return Back();
+                case "swipe": return Act(_targets.FirstOrDefault(t => t.Kind == "carousel"), "carousel", rest);
                 default: return $"? unknown command '{verb}'";
             }
         }
@@ -291,7 +292,9 @@ namespace FormsHost
                         labelTaps.Count > 0 ? Add("tap", name, _ => labelTaps.ForEach(t => t.SendTapped(label)), label) : null);
                     return;
                 case Button button:
-                    Show("button", name, button.Text, Add("button", name, _ => button.SendClicked(), button), button.Text + (button.IsEnabled ? "" : " (disabled)"));
+                    // A button showing only an image (the month arrows) goes by the image's file name.
+                    var caption = string.IsNullOrEmpty(button.Text) ? (button.ImageSource as FileImageSource)?.File : button.Text;
+                    Show("button", name, caption, Add("button", name, _ => button.SendClicked(), button), caption + (button.IsEnabled ? "" : " (disabled)"));
                     return;
                 case InputView input:
                     var text = (input as Entry)?.IsPassword == true ? new string('*', input.Text?.Length ?? 0) : input.Text;
@@ -332,6 +335,8 @@ namespace FormsHost
             if (taps?.Count > 0)
             {
                 tappable = Open(Add("tap", name, _ => taps.ForEach(t => t.SendTapped(view)), view), $"tappable{(name == null ? "" : " " + name)}:");
+                // A tappable image (the supply chooser icon) goes by its file name.
+                if (element is Image image && image.Source is FileImageSource file) Show("image", null, file.File);
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
             {
@@ -398,19 +403,35 @@ namespace FormsHost
             if (list.Footer is View footer) Render(footer);
         }
 
-        /// <summary>A carousel's items, each drawn through its template.</summary>
+        /// <summary>A carousel's items, each drawn through its template. A carousel of several shows only
+        /// the one at its Position, as a phone does; "swipe left" brings the next, "swipe right" the previous.</summary>
         void RenderItems(ItemsView items)
         {
-            int row = 0;
-            foreach (var item in items.ItemsSource ?? new object[0])
+            var all = (items.ItemsSource ?? new object[0]).Cast<object>().ToList();
+            var shown = items is CarouselView carousel && all.Count > 1 ? Math.Max(0, Math.Min(carousel.Position, all.Count - 1)) : -1;
+            if (shown >= 0)
             {
-                Line($"item {++row}:");
+                Line($"carousel: {shown + 1} of {all.Count}");
+                Add("carousel", null, way => Swipe((CarouselView)items, all, shown + (way == "right" ? -1 : 1)));
+            }
+            int row = 0;
+            foreach (var item in all)
+            {
+                if (++row != shown + 1 && shown >= 0) continue;
+                Line($"item {row}:");
                 _indent++;
                 var view = ItemView(items, item);
                 if (view != null) Render(view);
                 else Show("item", null, item?.ToString());
                 _indent--;
             }
+        }
+
+        static void Swipe(CarouselView carousel, List<object> all, int position)
+        {
+            if (position < 0 || position >= all.Count) return;
+            carousel.Position = position;
+            carousel.CurrentItem = all[position];
         }
 
         /// <summary>An item's view made from the ItemTemplate (or its selector) once and kept, as a phone keeps it while shown.</summary>
