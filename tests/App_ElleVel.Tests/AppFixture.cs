@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
+using System.Reflection;
 using System.Threading;
 using App_ElleVel.Host;
 using FormsHost;
@@ -42,11 +43,16 @@ namespace App_ElleVel.Tests
                 account.Properties.Add("Password", password);
                 AccountStore.Create().Save(account, "ElleVel");
             }
-            return Program.Start();
+            return Restart();
         }
 
-        /// <summary>Starts the app again on the same server and storage, as a phone does after the app was closed.</summary>
-        public static Screen Restart() => Program.Start();
+        /// <summary>Starts the app again on the same server and storage, as a phone does after the app was closed: the app's static flags start over as in a new process.</summary>
+        public static Screen Restart()
+        {
+            foreach (var flag in typeof(App).GetProperties(BindingFlags.Public | BindingFlags.Static))
+                if (flag.PropertyType == typeof(bool)) flag.SetValue(null, false);
+            return Program.Start();
+        }
 
         static void RestartServer()
         {

@@ -50,7 +50,6 @@ namespace App_ElleVel.Tests
         [Fact]
         public void WelcomePageAndMainOfferNotShownAgainAfterARestart()
         {
-            App.MainOfferShown = App.HasContract = false; // as a new process has them
             var phone = AppFixture.Start("anna.bianchi", "Anna2024!");
             var screen = Shows(phone, "(MainOffer)");
             Assert.Contains("Luce Verde", screen);
@@ -60,7 +59,6 @@ namespace App_ElleVel.Tests
             Assert.Contains("label userDisplayName: Anna Bianchi", screen);
             Assert.Contains("(Wellcome)", phone.Execute("tap Dashboard")); // no contract, no dashboard
 
-            App.MainOfferShown = false;
             screen = AppFixture.Restart().Execute("wait 3");
             Assert.Contains("(Wellcome)", screen);
             Assert.DoesNotContain("(MainOffer)", screen);
