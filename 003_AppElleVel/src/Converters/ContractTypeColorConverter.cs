@@ -1,6 +1,3 @@
-using System;
-using System.Globalization;
-using JalbeTra;
 using Xamarin.Forms;
 
 namespace App_ElleVel.Converters
@@ -8,26 +5,8 @@ namespace App_ElleVel.Converters
     /// <summary>
     /// The colour of a bill type, as the dashboard gauge draws it.
     /// </summary>
-    public class ContractTypeColorConverter : IValueConverter
+    public class ContractTypeColorConverter : BillTypeValueConverter
     {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            switch (value as BillTypes?)
-            {
-                case BillTypes.Gas:
-                    return Color.FromHex("93d0f6");
-                case BillTypes.Energy:
-                    return Color.FromHex("f9a01b");
-                case BillTypes.Tele:
-                    return Color.FromHex("f47736");
-                default:
-                    return null;
-            }
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            throw new NotImplementedException();
-        }
+        public ContractTypeColorConverter() : base(Color.FromHex("93d0f6"), Color.FromHex("f9a01b"), Color.FromHex("f47736")) { }
     }
 }
