@@ -6,6 +6,9 @@ cd "$(dirname "$0")/.."
 bash stubs/Server/setup.sh >&2
 dotnet build -v q -nologo stubs/Server >&2
 dotnet build -v q -nologo 003_AppElleVel/Host >&2
+# The server keeps its data beside the phone's storage, so both carry over to the next run.
+export STUB_DATA="${STUB_DATA:-${ELLEVEL_HOME:-${XDG_DATA_HOME:-$HOME/.local/share}/ElleVel}/server.json}"
+mkdir -p "$(dirname "$STUB_DATA")"
 log=$(mktemp)
 dotnet stubs/Server/bin/Debug/net10.0/Server.dll > "$log" 2>&1 &
 server=$!

@@ -174,7 +174,7 @@ public class Api(Store s)
                 r.Supplies.ForEach(sp => sp.UserId = u.Id);
                 return q.Type switch
                 {
-                    BillTypes.Gas => new GetGasSuppliesResponse { Supplies = r.Supplies.OfType<GasContractSupply>().ToList() },
+                    BillTypes.Gas => new GetGasSuppliesResponse { Supplies = r.Supplies.OfType<GasContractSupply>().Select(g => new GasContractSupply().PopulateWith(g)).ToList() },
                     BillTypes.Energy => new GetEnergySuppliesResponse { Supplies = r.Supplies.OfType<EnergyContractSupply>().ToList() },
                     _ => new GetTeleSuppliesResponse { Supplies = r.Supplies.OfType<TeleContractSupply>().ToList() },
                 };
@@ -332,7 +332,7 @@ public class Api(Store s)
                 return new ExistPhoneNumberResponse { Exists = s.ByPhone(q.PhoneNumber) != null };
             case ValidateCustomerCodeRequest q:
             {
-                var r = int.TryParse(q.CustomerCode?.Trim(), out var code) ? s.Data.Contracts.FirstOrDefault(c => c.Contract.CodCliente == code) : null;
+                var r = s.ByCustomerCode(q.CustomerCode);
                 return r == null ? new ValidateCustomerCodeResponse("Codice cliente non trovato")
                     : r.Owner != null ? new ValidateCustomerCodeResponse("Codice cliente già associato a un account")
                     : new ValidateCustomerCodeResponse();
@@ -345,8 +345,8 @@ public class Api(Store s)
                 ContractRec r = null;
                 if (!string.IsNullOrWhiteSpace(q.CustomerCode))
                 {
-                    r = int.TryParse(q.CustomerCode.Trim(), out var code) ? s.Data.Contracts.FirstOrDefault(c => c.Contract.CodCliente == code && c.Owner == null) : null;
-                    if (r == null) throw Bad("Codice cliente non valido");
+                    r = s.ByCustomerCode(q.CustomerCode);
+                    if (r == null || r.Owner != null) throw Bad("Codice cliente non valido");
                 }
                 var a = new Account
                 {

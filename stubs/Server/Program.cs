@@ -10,7 +10,7 @@ using ServiceStack.Text;
 var certDir = Environment.GetEnvironmentVariable("STUB_CERT_DIR") ?? "/var/lib/ellevel-stub";
 var httpsPort = int.Parse(Environment.GetEnvironmentVariable("STUB_HTTPS_PORT") ?? "443");
 var httpPort = int.Parse(Environment.GetEnvironmentVariable("STUB_HTTP_PORT") ?? "80");
-var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"), Environment.GetEnvironmentVariable("STUB_DATA"));
 var api = new Api(store);
 var png = Files.BlankPng(750, 470);
 
@@ -30,7 +30,11 @@ app.MapPost("/json/{kind:regex(^(reply|oneway)$)}/{name}", async (HttpContext ct
     var body = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
     int status;
     string json;
-    lock (store) (status, json) = api.Handle(ctx, name, body);
+    lock (store)
+    {
+        (status, json) = api.Handle(ctx, name, body);
+        store.Save();
+    }
     if (kind == "oneway" && status < 300) return Results.NoContent();
     return json == null ? Results.NoContent() : Results.Text(json, "application/json", statusCode: status);
 });
@@ -54,6 +58,7 @@ app.MapGet("/pay/{id}/confirm", (string id) =>
         if (!order.Authorized)
             return Results.Redirect(order.ErrorUrl + (order.ErrorUrl.Contains('?') ? "&" : "?") + "responseCode=" + (int)JalbeTra.SetefiResponseCode.GenericError);
         foreach (var b in order.Bills.Where(b => b.Payed != true)) (b.Payed, b.DatePayed) = (true, DateTime.Now);
+        store.Save();
         return Results.Redirect(order.SuccessUrl);
     }
 });

@@ -1,5 +1,6 @@
 // Stands in for the real backend's data: accounts, contracts, supplies, bills, terms and offers,
-// loaded at start from seed.json beside the program and kept in memory only.
+// loaded at start from seed.json beside the program, or from the data file a run of the start command
+// left (STUB_DATA), which it writes again after each request; without STUB_DATA it is kept in memory only.
 using JalbeTra;
 using SelleNo.Dto;
 using ServiceStack;
@@ -103,10 +104,14 @@ public class Store
     public readonly List<Pending> Pendings = new();
     public readonly Dictionary<string, Order> Orders = new();
     public readonly DateTime ThisMonth = new(DateTime.Today.Year, DateTime.Today.Month, 1);
+    /// <summary>Where the data is kept between runs; null to keep it in memory only.</summary>
+    public string DataFile;
 
-    public static Store Load(string path)
+    /// <summary>The data file when there is one, else the seed; dates and amounts follow from today either way.</summary>
+    public static Store Load(string seed, string dataFile)
     {
-        var s = new Store { Data = JsonSerializer.DeserializeFromString<Seed>(File.ReadAllText(path)) };
+        var path = dataFile != null && File.Exists(dataFile) ? dataFile : seed;
+        var s = new Store { Data = JsonSerializer.DeserializeFromString<Seed>(File.ReadAllText(path)), DataFile = dataFile };
         foreach (var a in s.Data.Accounts)
         {
             if (a.Id == Guid.Empty) a.Id = Guid.NewGuid();
@@ -118,7 +123,7 @@ public class Store
             {
                 if (g.ReadFromDays != null) g.AutoReadPeriodStart = DateTime.Today.AddDays(g.ReadFromDays.Value);
                 if (g.ReadToDays != null) g.AutoReadPeriodEnd = DateTime.Today.AddDays(g.ReadToDays.Value);
-                r.Supplies.Add(new GasContractSupply().PopulateWith(g));
+                r.Supplies.Add(g);
             }
             r.Supplies.AddRange(r.Energy ?? new());
             r.Supplies.AddRange(r.Tele ?? new());
@@ -149,6 +154,17 @@ public class Store
         }
         return s;
     }
+
+    public void Save()
+    {
+        if (DataFile == null) return;
+        File.WriteAllText(DataFile + ".tmp", JsonSerializer.SerializeToString(Data));
+        File.Move(DataFile + ".tmp", DataFile, true);
+    }
+
+    /// <summary>A contract by its customer code or, as the registration's "Codice Cliente/QrCode" field allows, by its QR code.</summary>
+    public ContractRec ByCustomerCode(string code) => Data.Contracts.FirstOrDefault(c => int.TryParse(code?.Trim(), out var n)
+        ? c.Contract.CodCliente == n : string.Equals(c.QRcode, code?.Trim(), StringComparison.OrdinalIgnoreCase));
 
     /// <summary>
     /// The consumption of one supply in one month: two years up to the current month, none before
@@ -206,11 +222,14 @@ public class Store
         var preferred = r.Supplies.FirstOrDefault(s => s.Preferred == true) ?? r.Supplies.FirstOrDefault();
         c.PreferredSupplyAddress = preferred?.SupplyAddress;
         c.PreferredSupplyCity = preferred?.SupplyCity;
+        // The window of a gas supply still due (open, not read in it) comes first, so a contract with
+        // one supply read and another due is still offered the reading; else the open one, with its reading.
         var gas = r.Supplies.OfType<GasContractSupply>().Where(g => g.AutoReadPeriodEnd >= DateTime.Today).OrderBy(g => g.AutoReadPeriodStart).ToList();
-        var window = gas.FirstOrDefault(g => g.AutoReadPeriodStart <= DateTime.Now) ?? gas.FirstOrDefault();
+        var window = gas.FirstOrDefault(g => ReadingOpen(g) && !(g.AutoReadDate >= g.AutoReadPeriodStart?.Date))
+            ?? gas.FirstOrDefault(g => g.AutoReadPeriodStart <= DateTime.Now) ?? gas.FirstOrDefault();
         c.AutoReadPeriodStart = window?.AutoReadPeriodStart;
         c.AutoReadPeriodEnd = window?.AutoReadPeriodEnd;
-        c.AutoReadDate = r.Supplies.OfType<GasContractSupply>().Max(g => g.AutoReadDate);
+        c.AutoReadDate = window?.AutoReadDate;
         return c;
     }
 
