@@ -29,6 +29,8 @@ namespace App_ElleVel.Tests
             SignIn(app, "giuseppe.verdi", "Verdi2024!");
             app.Execute("answer Associa DALLERIX ID esistente");
             app.Execute("answer Ok");
+            Assert.Contains("Compila correttamente", app.Execute("tap ASSOCIA"));
+            app.Execute("answer Ok");
             screen = SignIn(app, "anna.bianchi", "Anna2024!", "ASSOCIA");
             Assert.Contains("label nameSurname: Anna Bianchi", screen);
             Assert.Contains("200300", screen);

@@ -48,7 +48,8 @@ namespace App_ElleVel.Tests
             for (var i = 0; i < 20 && !screen.Contains("(MainOffer)"); i++) screen = s.Execute("wait 0.5");
             s.Execute("tap CHIUDI");
             s.Execute("tap Autolettura");
-            Assert.Contains("(AutoRead)", s.Execute("answer Continua"));
+            s.Execute("answer Continua");
+            DashboardTests.Shows(s, "(AutoRead)");
 
             s.Execute("type entry 15000");
             Assert.Contains("inferiore all'ultima autolettura", s.Execute("enter entry"));
@@ -58,6 +59,10 @@ namespace App_ElleVel.Tests
             screen = s.Execute("answer Ok");
             Assert.Contains("(ContractDetail)", screen);
             Assert.DoesNotContain("(busy)", screen);
+            // Read now, so once loaded the dashboard offers the supply's next window instead.
+            screen = s.Execute("tap Dashboard");
+            for (var i = 0; i < 50 && screen.Contains("(busy)"); i++) screen = s.Execute("wait 0.2");
+            Assert.Contains("Il prossimo periodo utile", s.Execute("tap Autolettura"));
         }
 
         [Fact]
@@ -106,6 +111,7 @@ namespace App_ElleVel.Tests
             Assert.True(new Contract { BillType = BillTypes.Gas, AutoReadPeriodStart = today, AutoReadPeriodEnd = today }.IsTimeToAutoread);
             Assert.False(new Contract { BillType = BillTypes.Energy, AutoReadPeriodStart = today, AutoReadPeriodEnd = today }.IsTimeToAutoread);
             Assert.False(new Contract { BillType = BillTypes.Gas, AutoReadPeriodStart = today }.IsTimeToAutoread);
+            Assert.False(new Contract { BillType = BillTypes.Gas, AutoReadPeriodStart = today, AutoReadPeriodEnd = today, AutoReadDate = DateTime.Now }.IsTimeToAutoread);
         }
     }
 }

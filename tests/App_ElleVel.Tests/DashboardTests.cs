@@ -37,7 +37,7 @@ namespace App_ElleVel.Tests
                 .Result.Consumptions.Single(c => c.Key.Year == month.Year && c.Key.Month == month.Month).Value;
 
         /// <summary>The screen once it shows the text (loads run in the background); fails if it does not within 10 s.</summary>
-        static string Shows(Screen phone, string text)
+        internal static string Shows(Screen phone, string text)
         {
             var screen = phone.Execute("show");
             for (int i = 0; i < 50 && !screen.Contains(text); i++) screen = phone.Execute("wait 0.2");
@@ -111,7 +111,7 @@ namespace App_ElleVel.Tests
             Assert.Contains("[picker] Scegli contratto", phone.Execute("tap Consumi"));
             phone.Execute("answer 100100");
             var screen = Shows(phone, $"label: {Used(1001, Month).Total + Used(1002, Month).Total} Smc");
-            Assert.Contains("(ConsumptionDetail)", screen);
+            Assert.Contains("== Consumi del Contratto ==  (ConsumptionDetail)", screen);
             Assert.Contains("label: Consumi Totali", screen);
 
             phone.Execute("tap IcoSmallChoiceMultiservizi.png");

@@ -44,7 +44,7 @@ namespace App_ElleVel.Behaviors
             }
             else
             {
-                IsValid = true;
+                IsValid = false;
             }
         }
 

@@ -10,10 +10,11 @@ namespace App_ElleVel.Models
     public class Contract : SelleNo.Dto.Contract
     {
         /// <summary>
-        /// A gas contract whose self-reading window holds today; a window with an unset end is
-        /// never open.
+        /// A gas contract whose self-reading window holds today and has no reading entered in it yet,
+        /// as for its gas supplies; a window with an unset end is never open.
         /// </summary>
-        public bool IsTimeToAutoread => BillType == BillTypes.Gas && AutoReadPeriodStart?.Date <= DateTime.Today && DateTime.Today <= AutoReadPeriodEnd?.Date;
+        public bool IsTimeToAutoread => BillType == BillTypes.Gas && AutoReadPeriodStart?.Date <= DateTime.Today && DateTime.Today <= AutoReadPeriodEnd?.Date
+            && !(AutoReadDate >= AutoReadPeriodStart?.Date);
 
         public string PickerContract => $"{CodCliente} - {PreferredSupplyFormattedAddress}";
 

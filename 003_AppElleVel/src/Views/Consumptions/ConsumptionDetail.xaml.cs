@@ -13,7 +13,6 @@ namespace App_ElleVel.Views.Consumptions
         ConsumptionDetailViewModel _viewModel;
         public ConsumptionDetail(Contract contract, List<IBaseSupply> supplies, bool showSingleService = false)
         {
-            Title = !showSingleService ? "Consumi del Contratto" : "Consumi della Tua Fornitura";
             // The view model is built and set as BindingContext before InitializeComponent, so the
             // XAML bindings resolve against it as soon as the elements are created.
             BindingContext = _viewModel = new ConsumptionDetailViewModel(contract, supplies, showSingleService)
@@ -23,6 +22,7 @@ namespace App_ElleVel.Views.Consumptions
             // bottomButtons and preferredSupply exist only after InitializeComponent, so the
             // density tweaks must follow it.
             InitializeComponent();
+            Title = !showSingleService ? "Consumi del Contratto" : "Consumi della Tua Fornitura";
             //Adattamento UI per devide con densità e risoluzioni particolari
             if(App.DeviceDensity > 0 && App.DeviceDensity < 2 && Device.Idiom != TargetIdiom.Tablet)
             {
