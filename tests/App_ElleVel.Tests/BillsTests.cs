@@ -1,7 +1,11 @@
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Text.RegularExpressions;
 using FormsHost;
+using JalbeTra;
+using SelleNo.Dto;
 using Xunit;
 
 namespace App_ElleVel.Tests
@@ -61,7 +65,10 @@ namespace App_ElleVel.Tests
             screen.Execute("tap 51001");
             screen.Execute("answer Apri dettaglio Contratto");
             screen.Execute("tap Visualizza Bollette");
-            Assert.Contains("366,70", screen.Execute("tap PAGA TUTTO"));
+            // The amounts follow the month of the run: the total of the unpaid bills as the server holds them.
+            var unpaid = Task.Run(() => App.ServiceManager.Client.PostAsync<GetBillsByContractResponse>(new GetBillsByContract { CodCliente = 100100, BillType = BillTypes.Gas }))
+                .Result.Bills.Where(b => b.Payed != true).Sum(b => b.Amount);
+            Assert.Contains(unpaid.ToString("F2", new CultureInfo("it-IT")), screen.Execute("tap PAGA TUTTO"));
             Assert.Contains("(PaymentWebView)", screen.Execute("tap PAGA ORA"));
             return screen;
         }
