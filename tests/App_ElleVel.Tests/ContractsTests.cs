@@ -59,7 +59,7 @@ namespace App_ElleVel.Tests
             screen = s.Execute("answer Ok");
             Assert.Contains("(ContractDetail)", screen);
             Assert.DoesNotContain("(busy)", screen);
-            // Read now, so once loaded the dashboard offers the supply's next window instead.
+            // Read now, so once loaded the dashboard no longer offers the reading, only names its window.
             screen = s.Execute("tap Dashboard");
             for (var i = 0; i < 50 && screen.Contains("(busy)"); i++) screen = s.Execute("wait 0.2");
             Assert.Contains("Il prossimo periodo utile", s.Execute("tap Autolettura"));
