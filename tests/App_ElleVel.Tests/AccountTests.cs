@@ -41,8 +41,11 @@ namespace App_ElleVel.Tests
             screen.Execute("tap Recupera");
             screen.Execute("type phoneNumber +39 3331234567");
             Assert.Contains("Abbiamo inviato un SMS al numero +39 3331234567", screen.Execute("tap INVIA PIN RESET"));
-            screen.Execute("type pin 1");
+            screen.Execute("type pin 12x4");
             screen.Execute("type password Nuova2024!");
+            Assert.Contains("Compila correttamente i campi necessari", screen.Execute("tap CONTINUA"));
+            screen.Execute("answer Ok");
+            screen.Execute("type pin 1");
             Assert.Contains("PIN non valido", screen.Execute("tap CONTINUA"));
             screen.Execute("answer Ok");
             screen.Execute("type pin " + LastPin());
@@ -80,9 +83,20 @@ namespace App_ElleVel.Tests
             screen.Execute("toggle terms");
             screen.Execute("toggle conditions");
             screen.Execute("tap Conferma");
+            // Offline, the e-mail and phone checks and the request itself show the connection alert.
+            AppFixture.Offline();
+            Assert.Contains("Errore di connessione al server", screen.Execute("type email blu@mail.example"));
+            screen.Execute("answer OK");
+            Assert.Contains("Errore di connessione al server", screen.Execute("tap INVIA EMAIL DI VERIFICA"));
+            screen.Execute("answer OK");
             screen.Execute("tap Vuoi effettuare la verifica tramite SMS");
-            screen.Execute("type phoneNumber +39 3401112222");
+            Assert.Contains("Errore di connessione al server", screen.Execute("type phoneNumber +39 3401112222"));
+            screen.Execute("answer OK");
+            AppFixture.Online();
             Assert.Contains("Il pin è stato correttamente inviato", screen.Execute("tap INVIA PIN DI VERIFICA"));
+            screen.Execute("answer Ok");
+            screen.Execute("type pin 12x4");
+            Assert.Contains("Compila correttamente i campi necessari", screen.Execute("tap CONTINUA"));
             screen.Execute("answer Ok");
             screen.Execute("type pin 1");
             Assert.Contains("PIN non valido", screen.Execute("tap CONTINUA"));
@@ -142,6 +156,24 @@ namespace App_ElleVel.Tests
             screen.Execute("type username mario.rossi");
             screen.Execute("type password Nuova2024!");
             Assert.Contains("label nameSurname: Mario Rossi", screen.Execute("tap ACCEDI"));
+
+            // Offline: each request shows the connection alert and the page stays usable.
+            AppFixture.Offline();
+            Assert.Contains("Errore di connessione al server", screen.Execute("tap Modifica Account"));
+            screen.Execute("answer OK");
+            screen.Execute("tap Modifica Password");
+            screen.Execute("type oldPassword Nuova2024!");
+            screen.Execute("type newPassword Nuova2025!");
+            screen.Execute("type rpassword Nuova2025!");
+            Assert.Contains("Errore di connessione al server", screen.Execute("tap CONFERMA"));
+            Assert.DoesNotContain("(busy)", screen.Execute("answer OK"));
+            screen.Execute("back");
+            screen.Execute("answer OK");
+            screen.Execute("tap Modifica Contatti");
+            Assert.Contains("Errore di connessione al server", screen.Execute("type phoneNumber +39 3471234568"));
+            screen.Execute("answer OK");
+            Assert.Contains("Errore di connessione al server", screen.Execute("tap INVIA PIN DI CONFERMA"));
+            Assert.DoesNotContain("(busy)", screen.Execute("answer OK"));
         }
     }
 }

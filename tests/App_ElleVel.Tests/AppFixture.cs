@@ -54,9 +54,26 @@ namespace App_ElleVel.Tests
             return Program.Start();
         }
 
-        static void RestartServer()
+        /// <summary>The server goes away, as when the phone is offline: each request then fails to connect.</summary>
+        public static void StopServer()
         {
             if (_server != null && !_server.HasExited) { _server.Kill(); _server.WaitForExit(); }
+        }
+
+        static ServiceStack.JsonServiceClient _online;
+
+        /// <summary>The phone loses the network for the web service: the app's requests fail to connect until Online(), which brings back its client and session.</summary>
+        public static void Offline()
+        {
+            _online = App.ServiceManager.Client;
+            App.ServiceManager.Client = new ServiceStack.JsonServiceClient("https://localhost:9/");
+        }
+
+        public static void Online() => App.ServiceManager.Client = _online;
+
+        static void RestartServer()
+        {
+            StopServer();
             var info = new ProcessStartInfo("dotnet", Path.Combine(Root, "stubs/Server/bin/Debug/net10.0/Server.dll"))
             { RedirectStandardOutput = true, UseShellExecute = false };
             _server = Process.Start(info);

@@ -17,6 +17,10 @@ namespace App_ElleVel.Tests
         {
             var app = AppFixture.Start();
             app.Execute("tap Accedi Qui");
+            AppFixture.Offline();
+            Assert.Contains("Errore di connessione al server", SignIn(app, "giuseppe.verdi", "Verdi2024!"));
+            app.Execute("answer OK");
+            AppFixture.Online();
             Assert.Contains("Errore autenticazione: Username o password non validi", SignIn(app, "giuseppe.verdi", "wrong"));
             app.Execute("answer Ok");
             Assert.Contains("Utilizza credenziali", SignIn(app, "giuseppe.verdi", "Verdi2024!"));

@@ -19,6 +19,10 @@ namespace App_ElleVel.Tests
             screen.Execute("answer Chiudi");
             var shown = screen.Execute("tap Le Tue Bollette");
             Assert.True(shown.IndexOf("51001") < shown.IndexOf("52001") && shown.IndexOf("52001") < shown.IndexOf("51006"));
+            AppFixture.Offline();
+            Assert.Contains("Errore di connessione al server", screen.Execute("pull list"));
+            screen.Execute("answer OK");
+            AppFixture.Online();
 
             screen.Execute("tap 53001");
             shown = screen.Execute("answer Scarica PDF Bolletta");
@@ -40,6 +44,14 @@ namespace App_ElleVel.Tests
             shown = screen.Execute("tap FINE");
             Assert.Contains("(ContractBills)", shown);
             Assert.Contains("PAGA TUTTO", shown);
+
+            // Offline, refreshing the bills or opening them again shows the connection alert and does not stay loading.
+            AppFixture.Offline();
+            Assert.Contains("Errore di connessione al server", screen.Execute("pull list"));
+            screen.Execute("answer OK");
+            screen.Execute("back");
+            Assert.Contains("Errore di connessione al server", screen.Execute("tap Visualizza Bollette"));
+            Assert.DoesNotContain("(busy)", screen.Execute("answer OK"));
         }
 
         [Fact]

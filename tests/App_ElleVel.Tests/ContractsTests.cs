@@ -37,6 +37,17 @@ namespace App_ElleVel.Tests
             screen = s.Execute("tap Visualizza Bollette");
             Assert.Contains("53001", screen);
             Assert.DoesNotContain("51001", screen);
+
+            // Offline: the list's refresh, a contract's supplies and the list itself show the connection alert, and none stays loading.
+            s.Execute("back");
+            s.Execute("back");
+            AppFixture.Offline();
+            Assert.Contains("Errore di connessione al server", s.Execute("pull contracts"));
+            s.Execute("answer OK");
+            Assert.Contains("Errore di connessione al server", s.Execute("tap Gas Naturale Casa"));
+            Assert.DoesNotContain("(busy)", s.Execute("answer OK"));
+            Assert.Contains("Errore di connessione al server", s.Execute("tap I Tuoi Contratti"));
+            Assert.DoesNotContain("(busy)", s.Execute("answer OK"));
         }
 
         [Fact]
@@ -55,6 +66,10 @@ namespace App_ElleVel.Tests
             Assert.Contains("inferiore all'ultima autolettura", s.Execute("enter entry"));
             s.Execute("answer Annulla");
             s.Execute("type entry 15400");
+            AppFixture.Offline();
+            Assert.Contains("Errore di connessione al server", s.Execute("enter entry"));
+            Assert.DoesNotContain("(busy)", s.Execute("answer OK"));
+            AppFixture.Online();
             Assert.Contains("[alert] Grazie", s.Execute("enter entry"));
             screen = s.Execute("answer Ok");
             Assert.Contains("(ContractDetail)", screen);
@@ -75,6 +90,10 @@ namespace App_ElleVel.Tests
             s.Execute("answer Continua");
             Assert.Contains("QR code non riconosciuto", s.Execute("scan QR999999XXX"));
             s.Execute("answer Ok");
+            AppFixture.Offline();
+            Assert.Contains("Errore di connessione al server", s.Execute("scan QR300100GAS"));
+            Assert.DoesNotContain("(busy)", s.Execute("answer OK"));
+            AppFixture.Online();
             Assert.Contains("Congratulazioni", s.Execute("scan QR300100GAS"));
             Assert.Contains("Lungomare 8, Rimini", s.Execute("tap FINE"));
 
@@ -83,9 +102,17 @@ namespace App_ElleVel.Tests
             s.Execute("answer Digita");
             s.Execute("type qrcode QR300200ENE");
             s.Execute("enter qrcode");
+            s.Execute("type codCliente 3002OO");
+            Assert.Contains("Compilare i campi necessari", s.Execute("enter codCliente"));
+            s.Execute("answer Ok");
             s.Execute("type codCliente 300200");
             Assert.Contains("Congratulazioni", s.Execute("enter codCliente"));
-            var screen = s.Execute("tap FINE");
+            // Back on the scanner, the typed codes are not sent again: it asks for a new one.
+            var screen = s.Execute("back");
+            Assert.Contains("Riconoscimento bolletta", screen);
+            Assert.DoesNotContain("già associato", screen);
+            s.Execute("answer Continua");
+            screen = s.Execute("tap I Tuoi Contratti");
             Assert.Contains("Corso Italia 5, Torino", screen);
             Assert.Contains("Lungomare 8, Rimini", screen);
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using App_ElleVel.Behaviors;
+using App_ElleVel.Charts;
 using App_ElleVel.Converters;
 using App_ElleVel.CustomRenderer;
 using JalbeTra;
@@ -27,6 +28,7 @@ namespace App_ElleVel.Tests
             Assert.True(Check(new EmailValidator(), "mario.rossi@example.it"));
             Assert.False(Check(new EmailValidator(), "mario.rossi@"));
             Assert.True(Check(new PhoneValidator(), "+39 333 1234567"));
+            Assert.True(Check(new PhoneValidator(), "3331234567"));
             Assert.False(Check(new PhoneValidator(), "0212345678"));
             Assert.True(Check(new PasswordValidator(), "Segreta01"));
             Assert.False(Check(new PasswordValidator(), "segreta01"));
@@ -36,6 +38,21 @@ namespace App_ElleVel.Tests
             Assert.False(Check(new CfValidator(), "RSSMRA85T10A562T"));
             Assert.True(Check(new PIvaValidator(), "12345678903"));
             Assert.False(Check(new PIvaValidator(), "12345678901"));
+            Assert.False(Check(new PIvaValidator(), "12345678903X"));
+
+            // Two VAT fields on one screen: each is checked on its own text.
+            var first = new PIvaValidator();
+            var firstEntry = new InputEntry();
+            firstEntry.Behaviors.Add(first);
+            new InputEntry().Behaviors.Add(new PIvaValidator());
+            firstEntry.Text = "12345678903";
+            Assert.True(first.IsValid);
+        }
+
+        [Fact]
+        public void GaugeReplaysWithoutSegmentsYet()
+        {
+            new GaugeChart().ReAnimate = true;
         }
 
         [Fact]

@@ -85,6 +85,11 @@ namespace App_ElleVel.Tests
             var expected = new[] { gas, 0, ene, 0, tele, 0 }.Select(a => a == 0 ? 5 : (double)(345 * a / total)).ToList();
             Assert.Equal(expected.Count, sweeps.Count);
             for (int i = 0; i < sweeps.Count; i++) Assert.Equal(expected[i], sweeps[i], 2);
+
+            // Offline, the dashboard shows the connection alert and does not stay loading.
+            AppFixture.Offline();
+            Assert.Contains("Errore di connessione al server", phone.Execute("tap Dashboard"));
+            Assert.DoesNotContain("(busy)", phone.Execute("answer OK"));
         }
 
         [Fact]
@@ -158,6 +163,13 @@ namespace App_ElleVel.Tests
             Assert.Contains("row 3:", screen);
             Assert.DoesNotContain("(busy)", screen);
             Assert.Contains("[opened] https://www.energy-offers.example/offerte/caldaia-sicura/", phone.Execute("tap row 3"));
+
+            // With the offers site out of reach, the pull and a new list show an alert.
+            AppFixture.StopServer();
+            Assert.Contains("[alert] Attenzione", phone.Execute("pull list"));
+            Assert.DoesNotContain("(busy)", phone.Execute("answer Ok"));
+            phone.Execute("back");
+            Assert.Contains("[alert] Attenzione", phone.Execute("tap Offerte"));
         }
 
         [Fact]

@@ -18,12 +18,10 @@ namespace App_ElleVel.Behaviors {
 
         private const string regx = "[0-9]{11}";
         /// <summary>
-        /// These fields are static, so they are shared by every CfValidator. The first entry
-        /// checked fixes DefaultTextColor for all of them.
+        /// Each instance keeps the default text colour of the entry it is attached to.
         /// </summary>
-        private static bool DefaultTextColorSetted = false;
-        private static Color DefaultTextColor;
-        private static InputEntry currentInput;
+        private bool DefaultTextColorSetted = false;
+        private Color DefaultTextColor;
 
         public bool IsValid {
             get => (bool)GetValue(IsValidProperty);
@@ -35,7 +33,6 @@ namespace App_ElleVel.Behaviors {
 
         protected override void OnAttachedTo(InputEntry bindable) {
             bindable.TextChanged += HandleTextChanged;
-            currentInput = bindable;
             // Checking with empty text at attach time sets IsValid to true and captures the
             // default colour before any orange is applied.
             CheckValidation(bindable, new TextChangedEventArgs(null, string.Empty));
@@ -56,10 +53,10 @@ namespace App_ElleVel.Behaviors {
             if (e.NewTextValue != null && !String.IsNullOrWhiteSpace(e.NewTextValue))
             {
                 // The background uses the same orange with a low-alpha prefix. The border resets
-                // to the last attached entry's DefaultBorderColor.
+                // to the entry's own DefaultBorderColor.
                 IsValid = CodiceFiscale.ControlloFormaleOK(e.NewTextValue);
                 ((InputEntry)sender).TextColor = IsValid ? DefaultTextColor : Color.FromHex("F5A623");
-                ((InputEntry)sender).BorderColor = IsValid ? currentInput.DefaultBorderColor : Color.FromHex("F5A623");
+                ((InputEntry)sender).BorderColor = IsValid ? ((InputEntry)sender).DefaultBorderColor : Color.FromHex("F5A623");
                 ((VisualElement)(InputEntry)sender).BackgroundColor = IsValid ? Color.Transparent : Color.FromHex("1AF5A623");
             }
             else

@@ -20,19 +20,17 @@ namespace App_ElleVel.Behaviors
         /// Binds TwoWay by default.
         /// </summary>
         public static readonly BindableProperty TextToCompareProperty = BindableProperty.Create(
-            propertyName: "TextToCompareProperty",
+            propertyName: "TextToCompare",
             returnType: typeof(string),
             declaringType: typeof(CompareValidator),
             defaultValue: string.Empty,
             defaultBindingMode: BindingMode.TwoWay);
 
         /// <summary>
-        /// These fields are static and shared by every CompareValidator. The first entry checked
-        /// sets the default text colour.
+        /// Each instance keeps the default text colour of the entry it is attached to.
         /// </summary>
-        private static bool DefaultTextColorSetted = false;
-        private static Color DefaultTextColor;
-        private static InputEntry currentInput;
+        private bool DefaultTextColorSetted = false;
+        private Color DefaultTextColor;
 
         public bool IsValid
         {
@@ -57,7 +55,6 @@ namespace App_ElleVel.Behaviors
         protected override void OnAttachedTo(InputEntry bindable)
         {
             bindable.TextChanged += HandleTextChanged;
-            currentInput = bindable;
             // Checking with empty text at attach time sets IsValid to true and captures the
             // default colour first.
             CheckValidation(bindable, new TextChangedEventArgs(null, string.Empty));
@@ -83,7 +80,7 @@ namespace App_ElleVel.Behaviors
                 // re-run it.
                 IsValid = e.NewTextValue == TextToCompare;
                 ((InputEntry)sender).TextColor = IsValid ? DefaultTextColor : Color.FromHex("F5A623");
-                ((InputEntry)sender).BorderColor = IsValid ? currentInput.DefaultBorderColor : Color.FromHex("F5A623");
+                ((InputEntry)sender).BorderColor = IsValid ? ((InputEntry)sender).DefaultBorderColor : Color.FromHex("F5A623");
                 ((VisualElement)(InputEntry)sender).BackgroundColor = IsValid ? Color.Transparent : Color.FromHex("1AF5A623");
             }
             else

@@ -17,12 +17,10 @@ namespace App_ElleVel.Behaviors
 
         public bool IsValid { get { return (bool)GetValue(IsValidProperty); } set { SetValue(IsValidProperty, value); OnPropertyChanged(); } }
         /// <summary>
-        /// These statics are shared by every instance, so the first entry checked fixes the default
-        /// text color for all e-mail fields.
+        /// Each instance keeps the default text color of the entry it is attached to.
         /// </summary>
-        private static bool DefaultTextColorSetted = false;
-        private static Color DefaultTextColor;
-        private static InputEntry currentInput;
+        private bool DefaultTextColorSetted = false;
+        private Color DefaultTextColor;
         private const string emailRegex =
             @"^(?(\"")(\"".+?(?<!\\)\""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))" +
             @"(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$";
@@ -30,9 +28,6 @@ namespace App_ElleVel.Behaviors
         protected override void OnAttachedTo(InputEntry bindable)
         {
             bindable.TextChanged += HandleTextChanged;
-            // Static, so the last attached entry's DefaultBorderColor is used to restore the
-            // border of any entry this behavior is on.
-            currentInput = bindable;
             // Runs one check at attach time with empty text, which only sets IsValid to true and
             // records the default color.
             CheckValidation(bindable, new TextChangedEventArgs(null,string.Empty));
@@ -63,7 +58,7 @@ namespace App_ElleVel.Behaviors
                 (sender as InputEntry).TextColor = IsValid ? DefaultTextColor : Color.FromHex("F5A623");
 
 
-                (sender as InputEntry).BorderColor = IsValid ? currentInput.DefaultBorderColor : Color.FromHex("F5A623");
+                (sender as InputEntry).BorderColor = IsValid ? (sender as InputEntry).DefaultBorderColor : Color.FromHex("F5A623");
 
                 (sender as InputEntry).BackgroundColor = IsValid ? Color.Transparent : Color.FromHex("1AF5A623");
             }

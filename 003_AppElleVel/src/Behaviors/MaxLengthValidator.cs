@@ -8,28 +8,17 @@ namespace App_ElleVel.Behaviors
     /// </summary>
     public class MaxLengthValidator : Behavior<InputEntry>
     {
-        /// <summary>
-        /// The name strings of this property and IsValidProperty are swapped, so bindings and
-        /// change notifications by name will resolve to the other property.
-        /// </summary>
         public static readonly BindableProperty MaxLengthProperty =
-        BindableProperty.Create("IsValid", typeof(int), typeof(MaxLengthValidator), 0, BindingMode.TwoWay);
+        BindableProperty.Create("MaxLength", typeof(int), typeof(MaxLengthValidator), 0, BindingMode.TwoWay);
 
         public static readonly BindableProperty IsValidProperty =
-            BindableProperty.Create("MaxLength", typeof(bool), typeof(MaxLengthValidator), false, BindingMode.TwoWay);
-
-        /// <summary>
-        /// Shared across all instances; the most recently attached entry supplies the border color
-        /// used to mark any entry as valid again.
-        /// </summary>
-        private static InputEntry currentInput;
+            BindableProperty.Create("IsValid", typeof(bool), typeof(MaxLengthValidator), false, BindingMode.TwoWay);
 
         public bool IsValid { get { return (bool)GetValue(IsValidProperty); } set { SetValue(IsValidProperty, value); OnPropertyChanged(); } }
         public int MaxLength { get { return (int)GetValue(MaxLengthProperty); } set { SetValue(MaxLengthProperty, value); } }
 
         protected override void OnAttachedTo(InputEntry bindable)
         {
-            currentInput = bindable;
             bindable.TextChanged += HandleTextChanged;
             CheckValidation(bindable, new TextChangedEventArgs(null, string.Empty));
             base.OnAttachedTo(bindable);
@@ -48,7 +37,7 @@ namespace App_ElleVel.Behaviors
                 // MaxLength is set.
                 IsValid = e.NewTextValue.Length <= MaxLength;
 
-                (sender as InputEntry).BorderColor = IsValid ? currentInput.DefaultBorderColor : Color.FromHex("F5A623");
+                (sender as InputEntry).BorderColor = IsValid ? (sender as InputEntry).DefaultBorderColor : Color.FromHex("F5A623");
 
                 (sender as InputEntry).BackgroundColor = IsValid ? Color.Transparent : Color.FromHex("1AF5A623");
             }

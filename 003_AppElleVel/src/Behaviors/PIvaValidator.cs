@@ -14,18 +14,16 @@ namespace App_ElleVel.Behaviors
             BindableProperty.Create("IsValid", typeof(bool), typeof(PIvaValidator), false, BindingMode.TwoWay);
 
         public bool IsValid { get { return (bool)GetValue(IsValidProperty); } set { SetValue(IsValidProperty, value); OnPropertyChanged(); } }
-        private static bool DefaultTextColorSetted = false;
-        private static Color DefaultTextColor;
-        private static InputEntry currentInput;
+        private bool DefaultTextColorSetted = false;
+        private Color DefaultTextColor;
         /// <summary>
-        /// Not anchored, so it matches any run of 11 digits inside longer text.
+        /// Anchored, so the whole text must be the 11 digits.
         /// </summary>
-        private const string regx = "[0-9]{11}";
+        private const string regx = "^[0-9]{11}$";
 
         protected override void OnAttachedTo(InputEntry bindable)
         {
             bindable.TextChanged += HandleTextChanged;
-            currentInput = bindable;
             CheckValidation(bindable, new TextChangedEventArgs(null, string.Empty));
             base.OnAttachedTo(bindable);
         }
@@ -44,12 +42,10 @@ namespace App_ElleVel.Behaviors
             }
             if (e.NewTextValue != null && !string.IsNullOrWhiteSpace(e.NewTextValue))
             {
-                // Reads currentInput, not the sender, so with several attached entries the last
-                // one attached is the one validated.
-                IsValid = CheckPartitaIva();
+                IsValid = CheckPartitaIva(sender as InputEntry);
                 (sender as InputEntry).TextColor = IsValid ? DefaultTextColor : Color.FromHex("F5A623");
 
-                (sender as InputEntry).BorderColor = IsValid ? currentInput.DefaultBorderColor : Color.FromHex("F5A623");
+                (sender as InputEntry).BorderColor = IsValid ? (sender as InputEntry).DefaultBorderColor : Color.FromHex("F5A623");
 
                 (sender as InputEntry).BackgroundColor = IsValid ? Color.Transparent : Color.FromHex("1AF5A623");
             }
@@ -63,7 +59,7 @@ namespace App_ElleVel.Behaviors
         /// Luhn-style checksum: digits at even indexes are added, digits at odd indexes are doubled
         /// and reduced by 9 when over 9. The total must be divisible by 10.
         /// </summary>
-        private bool CheckPartitaIva()
+        private bool CheckPartitaIva(InputEntry currentInput)
         {
             bool flag = true;
             int x = 0, y = 0, z;

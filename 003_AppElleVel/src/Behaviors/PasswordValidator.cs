@@ -16,11 +16,10 @@ namespace App_ElleVel.Behaviors
         public bool IsValid { get { return (bool)GetValue(IsValidProperty); } set { SetValue(IsValidProperty, value); OnPropertyChanged(); } }
         
         /// <summary>
-        /// Static: the first entry checked sets the restore color for every password field.
+        /// Each instance keeps the restore color of the entry it is attached to.
         /// </summary>
-        private static bool DefaultTextColorSetted = false;
-        private static Color DefaultTextColor;
-        private static InputEntry currentInput;
+        private bool DefaultTextColorSetted = false;
+        private Color DefaultTextColor;
         /// <summary>
         /// The symbol lookahead ends in "?", so it always matches and a symbol is not required.
         /// </summary>
@@ -30,7 +29,6 @@ namespace App_ElleVel.Behaviors
         protected override void OnAttachedTo(InputEntry bindable)
         {
             bindable.TextChanged += HandleTextChanged;
-            currentInput = bindable;
             CheckValidation(bindable, new TextChangedEventArgs(null, string.Empty));
             base.OnAttachedTo(bindable);
         }
@@ -53,7 +51,7 @@ namespace App_ElleVel.Behaviors
                 IsValid = Regex.IsMatch(e.NewTextValue, @pwdRegex);
                 (sender as InputEntry).TextColor = IsValid ? DefaultTextColor : Color.FromHex("F5A623");
 
-                (sender as InputEntry).BorderColor = IsValid ? currentInput.DefaultBorderColor : Color.FromHex("F5A623");
+                (sender as InputEntry).BorderColor = IsValid ? (sender as InputEntry).DefaultBorderColor : Color.FromHex("F5A623");
 
                 (sender as InputEntry).BackgroundColor = IsValid ? Color.Transparent : Color.FromHex("1AF5A623");
             }

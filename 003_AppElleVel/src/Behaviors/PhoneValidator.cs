@@ -13,10 +13,10 @@ namespace App_ElleVel.Behaviors
     public class PhoneValidator : Behavior<InputEntry>
     {
         /// <summary>
-        /// The "{1}?" and "??" are lazy quantifiers; they change only the order the matches are
-        /// tried in, not which strings match.
+        /// The "??" are lazy quantifiers; they change only the order the matches are tried in, not
+        /// which strings match.
         /// </summary>
-        private const string phoneRegex = @"^((\+)39[\. ]??){1}?3\d{2}[\. ]??\d{6,7}$";
+        private const string phoneRegex = @"^((\+)39[\. ]??)?3\d{2}[\. ]??\d{6,7}$";
 
         public static readonly BindableProperty IsValidProperty =
             BindableProperty.Create("IsValid", typeof(bool), typeof(PhoneValidator), false, BindingMode.TwoWay);
@@ -24,17 +24,14 @@ namespace App_ElleVel.Behaviors
         public bool IsValid { get { return (bool)GetValue(IsValidProperty); } set { SetValue(IsValidProperty, value); OnPropertyChanged(); } }
         
         /// <summary>
-        /// Statics are shared by all instances, so the default text color comes from the first
-        /// entry checked.
+        /// Each instance keeps the default text color of the entry it is attached to.
         /// </summary>
-        private static bool DefaultTextColorSetted = false;
-        private static Color DefaultTextColor;
-        private static InputEntry currentInput;
+        private bool DefaultTextColorSetted = false;
+        private Color DefaultTextColor;
 
         protected override void OnAttachedTo(InputEntry bindable)
         {
             bindable.TextChanged += HandleTextChanged;
-            currentInput = bindable;
             CheckValidation(bindable, new TextChangedEventArgs(null, string.Empty));
             base.OnAttachedTo(bindable);
         }
@@ -58,7 +55,7 @@ namespace App_ElleVel.Behaviors
                 IsValid = Regex.IsMatch(e.NewTextValue,
                                        phoneRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
                 (sender as InputEntry).TextColor = IsValid ? DefaultTextColor : Color.FromHex("F5A623");
-                (sender as InputEntry).BorderColor = IsValid ? currentInput.DefaultBorderColor : Color.FromHex("F5A623");
+                (sender as InputEntry).BorderColor = IsValid ? (sender as InputEntry).DefaultBorderColor : Color.FromHex("F5A623");
                 (sender as InputEntry).BackgroundColor = IsValid ? Color.Transparent : Color.FromHex("1AF5A623");
             }
             else

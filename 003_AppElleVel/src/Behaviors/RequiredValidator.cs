@@ -18,11 +18,9 @@ namespace App_ElleVel.Behaviors
             BindableProperty.Create("IsValid", typeof(bool), typeof(RequiredValidator), false, BindingMode.TwoWay);
 
         public bool IsValid { get { return (bool)GetValue(IsValidProperty); } set { SetValue(IsValidProperty, value); OnPropertyChanged(); } }
-        private static InputEntry currentInput;
 
         protected override void OnAttachedTo(InputEntry bindable)
         {
-            currentInput = bindable;
             bindable.TextChanged += HandleTextChanged;
             base.OnAttachedTo(bindable);
         }
@@ -38,7 +36,7 @@ namespace App_ElleVel.Behaviors
             {
                 IsValid = !string.IsNullOrWhiteSpace(e.NewTextValue);
 
-                (sender as InputEntry).BorderColor = IsValid ? currentInput.DefaultBorderColor : Color.FromHex("F5A623");
+                (sender as InputEntry).BorderColor = IsValid ? (sender as InputEntry).DefaultBorderColor : Color.FromHex("F5A623");
 
                 (sender as InputEntry).BackgroundColor = IsValid ? Color.Transparent : Color.FromHex("1AF5A623");
             }

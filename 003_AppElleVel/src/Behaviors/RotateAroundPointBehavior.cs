@@ -49,9 +49,9 @@ namespace App_ElleVel.Behaviors
                 var translationX = center.X + point.X - AssociatedObject.X - AssociatedObject.Width / 2;
                 var translationY = center.Y + point.Y - AssociatedObject.Y - AssociatedObject.Height / 2;
 
-                // The fade and the moves run on a thread-pool task, not the UI thread. The
+                // The fade and the moves run on the UI thread, which owns the view. The
                 // near-instant fade-out hides the jump before the view fades back in.
-                System.Threading.Tasks.Task.Run(
+                Device.BeginInvokeOnMainThread(
                     async () =>
                     {
                         await AssociatedObject.FadeTo(0, 1, Easing.SinOut);

@@ -30,7 +30,8 @@ namespace App_ElleVel.Charts {
         /// </summary>
         static void OnReanimatePropertyChanged(BindableObject bindable, object oldValue, object newValue) {
             var gaugeChart = (GaugeChart)bindable;
-            if (newValue != null) {
+            // Nothing to replay until Segments has been set.
+            if (newValue != null && gaugeChart.Segments != null) {
                 ((AbsoluteLayout)gaugeChart.Content).Children.Clear();
                 foreach (var segment in gaugeChart.Segments) {
                     segment.ParentChart = gaugeChart;
@@ -45,8 +46,8 @@ namespace App_ElleVel.Charts {
             set { SetValue(RadiusProperty, value); }
         }
 
-        public IList<Segment> Segments {
-            get => (IList<Segment>)GetValue(SegmentsProperty);
+        public IEnumerable<Segment> Segments {
+            get => (IEnumerable<Segment>)GetValue(SegmentsProperty);
             set => SetValue(SegmentsProperty, value);
         }
 

@@ -39,9 +39,10 @@ namespace App_ElleVel.ViewModels
                         contemporaryLoadings--;
                     }
                 }
-                else
+                else if (value)
                 {
-                    // Setting the value it already has counts one more overlapping load.
+                    // Setting true while already on counts one more overlapping load; a false
+                    // while off changes nothing.
                     contemporaryLoadings++;
                 }
             }

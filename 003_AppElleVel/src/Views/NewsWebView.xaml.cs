@@ -33,12 +33,15 @@ namespace App_ElleVel.Views
             newsView.Navigating += (sender, args) =>
             {
                 // The check is case-insensitive and matches "pdf" anywhere in the URL, not only
-                // the extension. On Android the link also opens outside the app.
+                // the extension. On Android the link opens outside the app instead, and the
+                // overlay is not shown for a navigation that does not happen.
                 if (args.Url.ToLower().Contains("pdf"))
                 {
                     if (Device.RuntimePlatform == "Android")
                     {
                         Device.OpenUri(new Uri(args.Url));
+                        args.Cancel = true;
+                        return;
                     }
                 }
 

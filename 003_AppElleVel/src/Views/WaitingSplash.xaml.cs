@@ -66,20 +66,11 @@ namespace App_ElleVel.Views
                             Application.Current.MainPage = new MenuPageContainer(null);
                         }
                     }
-                    catch (WebException ex)
+                    catch (WebException)
                     {
-                        // An inner timeout only shows the alert. The session is kept and no page
-                        // is replaced, unlike the outer timeout which logs out and shows Login.
-                        if (ex.Status == WebExceptionStatus.Timeout)
-                        {
-                            await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                        }
-                        else
-                        {
-                            // A non-timeout WebException falls to the outer handler, which
-                            // rethrows it too, so it leaves the method unhandled.
-                            throw;
-                        }
+                        // A failed terms or contracts request goes to the outer handler, so the
+                        // user is not left on the splash.
+                        throw;
                     }
                     catch (WebServiceException ex)
                     {
@@ -105,22 +96,19 @@ namespace App_ElleVel.Views
             }
             catch (WebException ex)
             {
+                await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
+                // Logout runs after the alert is dismissed, so the user sees the message before
+                // the session is cleared. Without a connection there is no server to log out
+                // from, and the saved sign-in is kept for the next start.
                 if (ex.Status == WebExceptionStatus.Timeout)
                 {
-                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                    // Logout runs after the alert is dismissed, so the user sees the message
-                    // before the session is cleared.
                     await App.ServiceManager.Logout();
-                    Application.Current.MainPage = new NavigationPage(new Auth.Login())
-                    {
-                        BarBackgroundColor = Color.FromHex("109cd6"),
-                        BarTextColor = Color.White
-                    };
                 }
-                else
+                Application.Current.MainPage = new NavigationPage(new Auth.Login())
                 {
-                    throw;
-                }
+                    BarBackgroundColor = Color.FromHex("109cd6"),
+                    BarTextColor = Color.White
+                };
             }
             catch (WebServiceException ex)
             {

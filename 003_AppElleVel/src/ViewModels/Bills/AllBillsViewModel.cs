@@ -109,15 +109,11 @@ namespace App_ElleVel.ViewModels.Bills
                         .ToList().ConvertAll(x => x.ConvertTo<Bill>()));
                 }
             }
-            catch (WebException we)
+            catch (WebException)
             {
-                // Only a timeout is shown to the user. Other WebException statuses are rethrown.
-                if (we.Status == WebExceptionStatus.Timeout)
-                {
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                    return;
-                }
-                throw;
+                // A timeout or any other connection failure is shown to the user.
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
+                return;
             }
             catch (WebServiceException wse)
             {

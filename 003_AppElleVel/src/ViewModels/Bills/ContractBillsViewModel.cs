@@ -158,16 +158,11 @@ namespace App_ElleVel.ViewModels.Bills
                         .ToList().ConvertAll(x => x.ConvertTo<Bill>()));
                 }
             }
-            catch (WebException we)
+            catch (WebException)
             {
-                // A timeout gets an alert. Any other WebException propagates, and since Initialize
-                // is not awaited it ends up on an unobserved task.
-                if (we.Status == WebExceptionStatus.Timeout)
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                else
-                {
-                    throw;
-                }
+                // A timeout or any other connection failure gets an alert, so the first load and a
+                // refresh both end.
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException wse)
             {

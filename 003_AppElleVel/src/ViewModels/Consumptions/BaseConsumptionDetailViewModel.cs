@@ -237,12 +237,9 @@ namespace App_ElleVel.ViewModels.Consumptions
                 RaisePropertyChanged(() => FirstMonthConsumptionString);
                 CalculateBars();
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                if (ex.Status == WebExceptionStatus.Timeout)
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                else
-                    throw;
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException wex)
             {

@@ -60,10 +60,11 @@ namespace App_ElleVel.ViewModels.Contract
                     break;
             }
 
-            // Preferred is nullable, so a supply counts only when the flag is present and true.
-            PreferredSupply = Supplies.Where(s => s.Preferred.HasValue && s.Preferred.Value).FirstOrDefault();
+            // Preferred is nullable, so a supply counts only when the flag is present and true. A
+            // failed or empty load leaves Supplies null, and then there is nothing to pick.
+            PreferredSupply = Supplies?.Where(s => s.Preferred.HasValue && s.Preferred.Value).FirstOrDefault();
             
-            if (PreferredSupply == null)
+            if (PreferredSupply == null && Supplies != null)
             {
                 SetPreferredSupply(Supplies.First());
             }
@@ -206,14 +207,10 @@ namespace App_ElleVel.ViewModels.Contract
 
                 MessagingCenter.Send(this, "SuppliesPopulated");
             }
-            catch (System.Net.WebException ex)
+            catch (System.Net.WebException)
             {
-                // Only timeouts get a retry message. Other network failures are rethrown to the
-                // caller.
-                if (ex.Status == System.Net.WebExceptionStatus.Timeout)
-                    await App.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                else
-                    throw;
+                // A timeout or any other network failure gets a retry message.
+                await App.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException ex)
             {
@@ -279,12 +276,9 @@ namespace App_ElleVel.ViewModels.Contract
                 // One-way send: no response is awaited, only transport errors surface here.
                 await App.ServiceManager.SendOneWayAsync(new SelleNo.Dto.SetPreferredSupply() { CodCliente = supply.CodCliente, CodServizio = supply.CodServizio, Type = supply.BillType });
             }
-            catch (System.Net.WebException ex)
+            catch (System.Net.WebException)
             {
-                if (ex.Status == System.Net.WebExceptionStatus.Timeout)
-                    await App.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                else
-                    throw;
+                await App.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException ex)
             {

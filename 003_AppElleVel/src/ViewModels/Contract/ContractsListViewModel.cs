@@ -91,13 +91,10 @@ namespace App_ElleVel.ViewModels.Contract
                 }
 
             }
-            catch (System.Net.WebException ex)
+            catch (System.Net.WebException)
             {
-                // Only timeouts are shown to the user. Other network errors propagate.
-                if (ex.Status == System.Net.WebExceptionStatus.Timeout)
-                    await App.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                else
-                    throw;
+                // A timeout or any other network error is shown to the user.
+                await App.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException ex)
             {

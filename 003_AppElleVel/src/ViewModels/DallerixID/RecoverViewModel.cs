@@ -36,10 +36,10 @@ namespace App_ElleVel.ViewModels.DallerixID
         public RecoverViewModel(WhatToRecover whatToRecover, Action action)
         {
             this.WhatRecover = whatToRecover;
-            // The setter only refreshes the texts when the value changes. ByEmail is the enum
-            // default, so passing ByEmail here skips SetViewTexts and leaves every text null until
-            // the action changes.
-            this.CurrentAction = action;
+            // The setter only refreshes the texts when the value changes, and ByEmail is the enum
+            // default, so the texts are set here for any first action.
+            this._currentAction = action;
+            this.SetViewTexts(action);
 
         }
 

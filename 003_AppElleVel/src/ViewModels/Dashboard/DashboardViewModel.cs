@@ -401,11 +401,12 @@ namespace App_ElleVel.ViewModels.Dashboard
                                        TeleViewModel.LoadConsumptions(TeleViewModel.AvailableSupplies, CurrentMonth, 0, BillTypes.Tele));
 
                     // This takes the latest period across the services that have consumptions. A
-                    // service without data contributes 0 ticks, so if no service has data the
-                    // result is DateTime.MinValue.
-                    CurrentMonth = new DateTime(Math.Max(new DateTime(Math.Max(GasViewModel.ConsumptionsAvailable == false ? 0 : GasViewModel.Periods.Max().Ticks,
-                                                                               EnergyViewModel.ConsumptionsAvailable == false ? 0 : EnergyViewModel.Periods.Max().Ticks)).Ticks,
-                                                        TeleViewModel.ConsumptionsAvailable == false ? 0 : TeleViewModel.Periods.Max().Ticks));
+                    // service without data contributes 0 ticks; if no service has data,
+                    // CurrentMonth keeps its value.
+                    if (GasViewModel.ConsumptionsAvailable || EnergyViewModel.ConsumptionsAvailable || TeleViewModel.ConsumptionsAvailable)
+                        CurrentMonth = new DateTime(Math.Max(new DateTime(Math.Max(GasViewModel.ConsumptionsAvailable == false ? 0 : GasViewModel.Periods.Max().Ticks,
+                                                                                   EnergyViewModel.ConsumptionsAvailable == false ? 0 : EnergyViewModel.Periods.Max().Ticks)).Ticks,
+                                                            TeleViewModel.ConsumptionsAvailable == false ? 0 : TeleViewModel.Periods.Max().Ticks));
 
                     // Only services whose newest period equals CurrentMonth are counted. For
                     // example, if gas ends in March but energy ends in February, only gas adds to
@@ -435,14 +436,10 @@ namespace App_ElleVel.ViewModels.Dashboard
                     CalculateGaugeChart();
                 }
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                // Only a timeout is shown to the user. Other network failures propagate to the
-                // caller.
-                if (ex.Status == WebExceptionStatus.Timeout)
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                else
-                    throw;
+                // A timeout or any other network failure is shown to the user.
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException wex)
             {
@@ -476,12 +473,9 @@ namespace App_ElleVel.ViewModels.Dashboard
                     Contracts = response.Contracts.ConvertAll(x => x.ConvertTo<Models.Contract>());
                 }
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                if (ex.Status == WebExceptionStatus.Timeout)
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                else
-                    throw;
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException wex)
             {

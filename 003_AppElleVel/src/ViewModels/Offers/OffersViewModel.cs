@@ -114,9 +114,8 @@ namespace App_ElleVel.ViewModels.Offers
 
                 var deserializeList = JsonConvert.DeserializeObject<List<WordpressPost>>(offersContent);
 
-                // Posts are ordered by Id as a string, so the order is lexical. Example: "100"
-                // sorts before "99".
-                foreach (var item in deserializeList.OrderBy(wp => wp.Id))
+                // Posts are ordered by their numeric Id, so "99" comes before "100".
+                foreach (var item in deserializeList.OrderBy(wp => long.Parse(wp.Id)))
                 {
                     var unescapedStringValue = HttpUtility.HtmlDecode(item.Content.Rendered);
                     // The post body is expected to be JSON wrapped in paragraph tags with
@@ -161,13 +160,14 @@ namespace App_ElleVel.ViewModels.Offers
 
                 }
             }
-            catch (WebException e)
+            catch (Exception e) when (e is WebException || e is HttpRequestException || e is TaskCanceledException)
             {
                 // Errors are shown to the user only in the full list mode; loading in main-offer
-                // mode fails silently.
+                // mode fails silently. HttpClient reports a failed connection as
+                // HttpRequestException and its timeout as TaskCanceledException.
                 if (!onlyMain)
                 {
-                    if (e.Status == WebExceptionStatus.Timeout)
+                    if ((e as WebException)?.Status == WebExceptionStatus.Timeout || e is TaskCanceledException)
                     {
                         await App.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
                     }

@@ -126,16 +126,11 @@ namespace App_ElleVel.Views.Auth
 					}
 
 				}
-                catch (WebException ex)
+                catch (WebException)
                 {
-                    // Only a timeout becomes an alert; every other WebException is rethrown.
-                    if (ex.Status == WebExceptionStatus.Timeout)
-                    {
-                        await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "Ok");
-                        return;
-                    }
-
-                    throw;
+                    // A timeout or any other connection failure becomes an alert.
+                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "Ok");
+                    return;
                 }
                 catch (WebServiceException ex)
 				{

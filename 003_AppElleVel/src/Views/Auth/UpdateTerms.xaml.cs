@@ -77,18 +77,10 @@ namespace App_ElleVel.Views.Auth
                 this._viewModel.IsLoading = true;
                 await App.ResetUserStatus();
             }
-            catch (System.Net.WebException wex)
+            catch (System.Net.WebException)
             {
-                // Only timeouts get a retry message; other network failures are rethrown out of
-                // the async void handler.
-                if (wex.Status == System.Net.WebExceptionStatus.Timeout)
-                {
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                }
-                else
-                {
-                    throw;
-                }
+                // A timeout or any other network failure gets a retry message.
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (ServiceStack.WebServiceException wsex)
             {
@@ -155,22 +147,15 @@ namespace App_ElleVel.Views.Auth
                         Application.Current.MainPage = new MenuPageContainer(null);
                     }
                 }
-                catch (System.Net.WebException wex)
+                catch (System.Net.WebException)
                 {
-                    if (wex.Status == System.Net.WebExceptionStatus.Timeout)
-                    {
-                        await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                    }
-                    else
-                    {
-                        throw;
-                    }
+                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
                 }
                 catch (ServiceStack.WebServiceException wsex)
                 {
                     if (wsex.StatusCode == 401)
                     {
-                        App.ResetUserStatus();
+                        await App.ResetUserStatus();
                     }
                     else
                     {

@@ -111,19 +111,11 @@ namespace App_ElleVel.Views.Bills
                         break;
                 }
             }
-            catch (System.Net.WebException ex)
+            catch (System.Net.WebException)
             {
 
-                // Only timeouts get a retry message; other network failures propagate to the
-                // caller.
-                if (ex.Status == System.Net.WebExceptionStatus.Timeout)
-                {
-                    await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                }
-                else
-                {
-                    throw;
-                }
+                // A timeout or any other network failure gets a retry message.
+                await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (ServiceStack.WebServiceException httpErr)
             {
@@ -131,7 +123,7 @@ namespace App_ElleVel.Views.Bills
                 // showing the error.
                 if (httpErr.StatusCode == 401)
                 {
-						App.ResetUserStatus();
+						await App.ResetUserStatus();
                 }
                 else
                 {

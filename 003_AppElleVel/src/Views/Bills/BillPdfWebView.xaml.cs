@@ -15,7 +15,6 @@ namespace App_ElleVel.Views.Bills
         public BillPdfWebView(string pdfPath)
         {
             _pdf = pdfPath;
-            Uri.EscapeUriString(pdfPath);
             NavigationPage.SetBackButtonTitle(this, "");
             InitializeComponent();
             _webView = new WebView();
@@ -29,9 +28,9 @@ namespace App_ElleVel.Views.Bills
             var webview = webViewContainer.Children.Where(c => c.GetType() == typeof(WebView)).FirstOrDefault();
             webview.VerticalOptions = LayoutOptions.FillAndExpand;
             webview.HorizontalOptions = LayoutOptions.FillAndExpand;
-            // The string is implicitly converted to a URL source, so the path must be one the web
-            // view can load.
-            _webView.Source = _pdf;
+            // The string is implicitly converted to a URL source, so the path is escaped for the
+            // web view; the share below keeps the plain path.
+            _webView.Source = Uri.EscapeUriString(_pdf);
 
             base.OnAppearing();
         }

@@ -112,18 +112,10 @@ namespace App_ElleVel.Views.Bills
                         break;
                 }
             }
-            catch (WebException e)
+            catch (WebException)
             {
-                // Only timeouts get a retry alert; any other network failure propagates out of
-                // this async void handler.
-                if (e.Status == WebExceptionStatus.Timeout)
-                {
-                    await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                }
-                else
-                {
-                    throw;
-                }
+                // A timeout or any other network failure gets a retry alert.
+                await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException ex)
             {

@@ -22,12 +22,13 @@ namespace App_ElleVel.Views.CommonTemplates
 
         protected override void OnBindingContextChanged()
         {
+            // Unsubscribing from the view model bound until now first stops a second handler
+            // when the same one is bound again, and leaves a replaced one alone.
+            if (_viewModel != null)
+                _viewModel.PropertyChanged -= _viewModel_PropertyChanged;
             _viewModel = (BaseConsumptionDetailViewModel)BindingContext;
             if (_viewModel != null)
             {
-                // Unsubscribing first stops a second handler from being attached when the same
-                // view model is bound again.
-                _viewModel.PropertyChanged -= _viewModel_PropertyChanged;
                 _viewModel.PropertyChanged += _viewModel_PropertyChanged;
             }
 

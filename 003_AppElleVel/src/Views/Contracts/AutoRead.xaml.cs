@@ -73,18 +73,10 @@ namespace App_ElleVel.Views.Contracts
                     await Navigation.PopAsync();
 
                 }
-                catch (WebException we)
+                catch (WebException)
                 {
-                    if (we.Status == WebExceptionStatus.Timeout)
-                    {
-                        await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                    }
-                    else
-                    {
-                        // Only timeouts get a retry message; other network failures propagate and
-                        // leave IsLoading set.
-                        throw;
-                    }
+                    // A timeout or any other network failure gets a retry message.
+                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
                 }
                 catch (WebServiceException ex)
                 {

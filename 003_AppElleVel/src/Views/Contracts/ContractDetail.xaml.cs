@@ -128,15 +128,16 @@ namespace App_ElleVel.Views.Contracts {
         async void AutoReadClicked(object sender, EventArgs args) {
             // No supply is open for reading now. Either a reading was already entered this period
             // (override path) or the earliest upcoming window is shown.
-            if( !_viewModel.AutoReadsupplies.Any() ) {
+            // The gas lists exist only for a gas contract; any other contract has none to read.
+            if( _viewModel.AutoReadsupplies?.Any() != true ) {
 
-                if( !_viewModel.AutoReadsuppliesToOverride.Any() ) {
+                if( _viewModel.AutoReadsuppliesToOverride?.Any() != true ) {
                     // Supplies are cast to GasContractSupply; a non-gas supply yields null here
-                    // and the null check on the result below covers the case where nothing
-                    // matched.
+                    // and is skipped, and the null check on the result below covers the case where
+                    // nothing matched.
                     var autoReadSupply = _viewModel
                         .Supplies
-                        .Where(s => (s as GasContractSupply).AutoReadPeriodStart.HasValue)
+                        .Where(s => (s as GasContractSupply)?.AutoReadPeriodStart.HasValue == true)
                         .OrderBy(s => (s as GasContractSupply).AutoReadPeriodStart)
                         .Select(s => s as GasContractSupply)
                         .FirstOrDefault();
@@ -270,11 +271,8 @@ namespace App_ElleVel.Views.Contracts {
                         // contract.
                         App.UpdateContracts = true;
                         await Navigation.PopAsync();
-                    } catch( System.Net.WebException ex ) {
-                        if( ex.Status == System.Net.WebExceptionStatus.Timeout ) {
-                            await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                        } else
-                            throw;
+                    } catch( System.Net.WebException ) {
+                        await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
                     } catch( WebServiceException exc ) {
                         // 401 means the session is no longer valid, so the user state is reset
                         // instead of showing an error.
@@ -340,19 +338,18 @@ namespace App_ElleVel.Views.Contracts {
                     }
 
                     // The server is called only after both e-mail checks pass; if it throws, the
-                    // switch is not reset and stays in the new position.
+                    // switch goes back to its previous position.
                     await App.ServiceManager.SendOneWayAsync(new SetOnlineBills() { CodCliente = _viewModel.Contract.CodCliente, BillType = _viewModel.Contract.BillType, OnlineBill = ((Switch)sender).IsToggled });
                     await DisplayAlert("Bolletta Online", "Modifica opzione confermata", "Ok");
-                } catch( System.Net.WebException ex ) {
-                    if( ex.Status == System.Net.WebExceptionStatus.Timeout ) {
-                        await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                    } else
-                        throw;
+                } catch( System.Net.WebException ) {
+                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
+                    ResetOnlineBillSwitch();
                 } catch( WebServiceException exc ) {
                     if( exc.StatusCode == 401 ) {
                         App.ResetUserStatus();
                     } else {
                         await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", exc.Message, "Ok");
+                        ResetOnlineBillSwitch();
                     }
                 } catch( Exception ) {
                     throw;

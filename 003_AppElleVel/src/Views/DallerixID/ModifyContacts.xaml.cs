@@ -64,15 +64,10 @@ namespace App_ElleVel.Views.DallerixID
                     _phoneNumberExists = response.Exists && _userdata.PhoneNumber != phoneNumber.Text;
                 }
             }
-            catch (System.Net.WebException ex)
+            catch (System.Net.WebException)
             {
-                // Only timeouts get a retry message here; other network failures are rethrown, and
-                // from an async void handler they are not observed by any caller.
-                if (ex.Status == System.Net.WebExceptionStatus.Timeout)
-                {
-                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                }
-                else throw;
+                // A timeout or any other network failure gets a retry message.
+                await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException ex)
             {
@@ -113,13 +108,9 @@ namespace App_ElleVel.Views.DallerixID
                     _emailExists = response.Exists && _userdata.Email?.ToLower() != email.Text.ToLower();
                 }
             }
-            catch (System.Net.WebException ex)
+            catch (System.Net.WebException)
             {
-                if (ex.Status == System.Net.WebExceptionStatus.Timeout)
-                {
-                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                }
-                else throw;
+                await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException ex)
             {
@@ -173,10 +164,10 @@ namespace App_ElleVel.Views.DallerixID
                             await DisplayAlert("Attenzione", "Compila correttamente i campi necessari", "Ok");
                     }
                     //In case the pin entry is vissible then check for it's validity before moving on
-                    else if (pinEntry.IsVisible && pinValidator.IsValid)
+                    else if (pinEntry.IsVisible && pinValidator.IsValid && int.TryParse(pin.Text, out var smsCode))
                     {
                         //Invoke the correct confirmation request, up to this point the default phone number is stille the previous one
-                        await App.ServiceManager.SendOneWayAsync(new ConfirmPhoneValidation { PhoneNumber = phoneNumber.Text, SmsCode = Convert.ToInt32(pin.Text), UserId = App.ServiceManager.Session.DallerixIDUserId });
+                        await App.ServiceManager.SendOneWayAsync(new ConfirmPhoneValidation { PhoneNumber = phoneNumber.Text, SmsCode = smsCode, UserId = App.ServiceManager.Session.DallerixIDUserId });
                         await DisplayAlert("Modifica Cellulare", "Il cambio del numero di cellulare è stato confermato correttamente", "Ok");
                         // Leaves the page only after the server accepted the PIN; if the call
                         // throws, the PIN entry stays visible for another attempt.
@@ -196,13 +187,9 @@ namespace App_ElleVel.Views.DallerixID
                 else
                     await DisplayAlert("Attenzione", "Compila correttamente i campi necessari", "Ok");
             }
-            catch (System.Net.WebException ex)
+            catch (System.Net.WebException)
             {
-                if (ex.Status == System.Net.WebExceptionStatus.Timeout)
-                {
-                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                }
-                else throw;
+                await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException ex)
             {

@@ -62,21 +62,11 @@ namespace App_ElleVel.Views.DallerixID
 
 
             }
-            catch (WebException webEx)
+            catch (WebException)
             {
-                // A timeout keeps the previously loaded _userdata. Other network failures are
-                // rethrown, and since OnAppearing is async void they are not caught by any caller
-                // here.
-                if (webEx.Status == WebExceptionStatus.Timeout)
-                {
-                    await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                    return;
-                }
-                else
-                {
-                    // stacktrace
-                    throw;
-                }
+                // A timeout or any other network failure keeps the previously loaded _userdata.
+                await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
+                return;
             }
             catch (WebServiceException webEx)
             {

@@ -45,13 +45,10 @@ namespace App_ElleVel.Views.DallerixID
                     await DisplayAlert("Modifica Dati", "Informazioni correttamente salvate.", "Ok");
                     await Navigation.PopAsync();
                 }
-                catch (WebException wex)
+                catch (WebException)
                 {
-                    // Only timeouts get a retry message; every other WebException is rethrown.
-                    if (wex.Status == WebExceptionStatus.Timeout)
-                        await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                    else
-                        throw;
+                    // A timeout or any other connection failure gets a retry message.
+                    await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
                 }
                 catch (WebServiceException wse)
                 {

@@ -41,18 +41,11 @@ namespace App_ElleVel.Views.DallerixID
 					await App.ResetUserStatus();
 
 				}
-				catch (WebException e)
+				catch (WebException)
 				{
-					if (e.Status == WebExceptionStatus.Timeout)
-					{
-						await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-					}
-					else
-					{
-						// Only timeouts are handled here; any other WebException is rethrown and
-						// the loading overlay stays visible.
-						throw;
-					}
+					// A timeout or any other connection failure: the alert, and the overlay is
+					// cleared below.
+					await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
 				}
                 catch (ServiceStack.WebServiceException e)
 				{

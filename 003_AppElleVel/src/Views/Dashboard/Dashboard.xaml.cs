@@ -128,10 +128,10 @@ namespace App_ElleVel.Views.Dashboard
 
         async Task LoadMainOffer()
         {
-            // The offer is shown three seconds after the page appears. MainOfferShown is set only
-            // after the wait, so an OnAppearing during those three seconds starts a second load.
-            await Task.Delay(3000);
+            // The offer is shown three seconds after the page appears. MainOfferShown is set before
+            // the wait, so an OnAppearing during those three seconds starts no second load.
             App.MainOfferShown = true;
+            await Task.Delay(3000);
             new OffersViewModel(true,this);
         }
 
@@ -199,9 +199,9 @@ namespace App_ElleVel.Views.Dashboard
             else
             {
                 // The gas contract with the earliest reading-window start is shown.
-                // AutoReadPeriodStart and AutoReadPeriodEnd are read through .Value, so both must
-                // be set on that contract.
-                var last = _viewModel.GasContracts.OrderBy(c => c.AutoReadPeriodStart).FirstOrDefault();
+                // AutoReadPeriodStart and AutoReadPeriodEnd are read through .Value, so only
+                // contracts with both set are considered.
+                var last = _viewModel.GasContracts.Where(c => c.AutoReadPeriodStart.HasValue && c.AutoReadPeriodEnd.HasValue).OrderBy(c => c.AutoReadPeriodStart).FirstOrDefault();
                 if (last != null)
                 {
                     await DisplayAlert("Autolettura",

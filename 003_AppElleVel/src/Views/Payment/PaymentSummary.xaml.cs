@@ -44,21 +44,13 @@ namespace App_ElleVel.Views.Payment
                 }
                 else
                 {
-                    // An empty Url is thrown here but not caught below, so it escapes the async
-                    // void handler.
-                    throw new ArgumentNullException("Errore connessione al server della banca, riprovare");
+                    // No payment page to open: the user is told, as for a failed connection.
+                    await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore connessione al server della banca, riprovare", "OK");
                 }
             }
-            catch (WebException wex)
+            catch (WebException)
             {
-                if (wex.Status == WebExceptionStatus.Timeout)
-                {
-                    await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                }
-                else
-                {
-                    throw;
-                }
+                await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (ServiceStack.WebServiceException sex)
             {

@@ -62,7 +62,8 @@ namespace App_ElleVel.Views.Payment {
                         string errorMessage = string.Empty;
 
                         string[] codeResponse = args.Url.Split(new string[] { "responseCode=" }, StringSplitOptions.RemoveEmptyEntries);
-                        string responseCode = codeResponse.Count() > 1 ? codeResponse[1] : "100";
+                        // Only the code itself: any further query parameters follow an "&".
+                        string responseCode = codeResponse.Count() > 1 ? codeResponse[1].Split('&')[0] : "100";
 
                         if (!string.IsNullOrEmpty(responseCode)) {
                             errorMessage = ((SetefiResponseCode)Convert.ToInt32(responseCode)).GetEnumDescription();

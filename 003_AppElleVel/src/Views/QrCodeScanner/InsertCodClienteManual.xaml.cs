@@ -24,11 +24,11 @@ namespace App_ElleVel.Views.QrCodeScanner
 
         async void CodeInsertedClicked(object sender, EventArgs args)
         {
-            if (codClienteValidator.IsValid)
+            // The validator only checks presence; text that is non-numeric or beyond int range
+            // gets the same message as an empty field.
+            if (codClienteValidator.IsValid && int.TryParse(codCliente.Text, out var code))
             {
-                // Convert.ToInt32 throws on text that is non-numeric or beyond int range; the
-                // validator only checks presence.
-                _codClienteValue.Value = Convert.ToInt32(codCliente.Text);
+                _codClienteValue.Value = code;
                 // The page just below this one is the scanner; removing it first makes PopAsync
                 // land on the screen that opened the scanner. Assumes at least two pages on the
                 // stack.

@@ -73,8 +73,10 @@ namespace App_ElleVel.Views.QrCodeScanner
             if (!string.IsNullOrEmpty((string)QRcodeValue))
             {
                 // QRcodeValue and CodCLienteValue are passed to InsertQRManual, and on return they
-                // hold the code typed there, so that code is sent instead of asking again.
+                // hold the code typed there, so that code is sent instead of asking again. It is
+                // sent once: a later appearance asks again.
                 AddContract((string)QRcodeValue, (int)CodCLienteValue);
+                QRcodeValue.Value = null;
             }
             else
             { 
@@ -84,6 +86,8 @@ namespace App_ElleVel.Views.QrCodeScanner
                 {
                     //Inizia a scansionare
                     zxing.IsScanning = true;
+                    // A code read before stopped the analysis; it starts again with the scan.
+                    zxing.IsAnalyzing = true;
                 }
                 else
                 {
@@ -127,19 +131,10 @@ namespace App_ElleVel.Views.QrCodeScanner
 
                 await Navigation.PushAsync(new QRSuccess(response.Contract.ConvertTo<Models.Contract>()));
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                // Only a timeout is reported to the user here; any other WebException is rethrown
-                // to the caller.
-                if (ex.Status == WebExceptionStatus.Timeout)
-                {
-                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                }
-                else
-                {
-                    // Rethrowing skips both the IsAnalyzing reset and the IsLoading reset below.
-                    throw;
-                }
+                // A timeout or any other connection failure is reported to the user here.
+                await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
 
                 // Analysis was switched off when the code was read, so it has to be switched back
                 // on to allow another scan.
@@ -160,8 +155,8 @@ namespace App_ElleVel.Views.QrCodeScanner
             {
                 throw;
             }
-            // Reached after a success or a handled error; after a rethrow the overlay stays
-            // visible.
+            // Reached after a success or a handled error; after a rethrow of an unexpected error
+            // the overlay stays visible.
             _viewModel.IsLoading = false;
         }
     }

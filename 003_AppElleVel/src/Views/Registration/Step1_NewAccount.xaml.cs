@@ -61,11 +61,9 @@ namespace App_ElleVel.Views.Registration
                 var response = await App.ServiceManager.Client.PostAsync(new ExistUsername { Username = _viewModel.Username });
                 _usernameExists = response.Exists;
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                if (ex.Status == WebExceptionStatus.Timeout)
-                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                else throw;
+                await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException serviceEx)
             {
@@ -92,9 +90,7 @@ namespace App_ElleVel.Views.Registration
 
         private async void CheckCustomerCode(object sender = null, EventArgs args = null)
         {
-            // Not awaited, so any exception rethrown from ValidateCustomerCode is held in the
-            // returned task and never reaches the caller.
-            ValidateCustomerCode();
+            await ValidateCustomerCode();
         }
 
         /// <summary>
@@ -118,11 +114,9 @@ namespace App_ElleVel.Views.Registration
                 response = await App.ServiceManager.Client.PostAsync(new ValidateCustomerCodeRequest { CustomerCode = _viewModel.CustomerCode });
                 _isCustomerCodeValid = response.IsSuccess;
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                if (ex.Status == WebExceptionStatus.Timeout)
-                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                else throw;
+                await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException serviceEx)
             {

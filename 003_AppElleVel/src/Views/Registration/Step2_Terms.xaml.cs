@@ -100,12 +100,10 @@ namespace App_ElleVel.Views.Registration
                     label.Text = terms;
                 }
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                // Only timeouts get a retry message; other network errors propagate.
-                if (ex.Status == WebExceptionStatus.Timeout)
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                else throw;
+                // A timeout or any other network error gets a retry message.
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException ex)
             {

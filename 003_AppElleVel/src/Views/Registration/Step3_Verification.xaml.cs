@@ -101,18 +101,10 @@ namespace App_ElleVel.Views.Registration
                     _phoneNumberExists = result.Exists;
                 }
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                // Only timeouts get the retry message; any other WebException is rethrown from an
-                // async void handler, which leaves no caller to catch it.
-                if (ex.Status == WebExceptionStatus.Timeout)
-                {
-                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                }
-                else
-                {
-                    throw;
-                }
+                // A timeout or any other connection failure gets the retry message.
+                await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException ex)
             {
@@ -156,16 +148,9 @@ namespace App_ElleVel.Views.Registration
                     _emailExists = result.Exists;
                 }
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                if (ex.Status == WebExceptionStatus.Timeout)
-                {
-                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                }
-                else
-                {
-                    throw;
-                }
+                await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
             }
             catch (WebServiceException ex)
             {
@@ -224,19 +209,12 @@ namespace App_ElleVel.Views.Registration
 
                         await DisplayAlert("Invio PIN", $"In PIN è stato appena inviato al numero specificato.", "Ok");
                     }
-                    catch (WebException ex)
+                    catch (WebException)
                     {
-                        if (ex.Status == WebExceptionStatus.Timeout)
-                        {
-                            await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                            // Returning inside a try still runs the finally block, so IsLoading is
-                            // cleared on every exit path.
-                            return;
-                        }
-                        else
-                        {
-                            throw;
-                        }
+                        await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
+                        // Returning inside a try still runs the finally block, so IsLoading is
+                        // cleared on every exit path.
+                        return;
                     }
                     catch (WebServiceException ex)
                     {
@@ -339,10 +317,9 @@ namespace App_ElleVel.Views.Registration
                         }
                         break;
                     case Action.ReSendPin:
-                        // pinValidator only requires a value; Convert.ToInt32 throws
-                        // FormatException on non-digit text, or OverflowException above
-                        // 2147483647, which the general catch rethrows.
-                        if (pinValidator.IsValid)
+                        // pinValidator only requires a value; a PIN that is not a number within
+                        // Int32 range gets the same message as an empty one.
+                        if (pinValidator.IsValid && int.TryParse(_viewModel.Pin, out var smsCode))
                         {
                             // The response is not inspected; only an exception stops navigation to
                             // the last step.
@@ -350,7 +327,7 @@ namespace App_ElleVel.Views.Registration
                                 new ValidateRegistrationByPhone
                                 {
                                     UserId = _newUserdId,
-                                    SmsCode = Convert.ToInt32(_viewModel.Pin),
+                                    SmsCode = smsCode,
                                     PhoneNumber = _viewModel.PhoneNumber
                                 });
 
@@ -364,17 +341,10 @@ namespace App_ElleVel.Views.Registration
                         break;
                 }
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                if (ex.Status == WebExceptionStatus.Timeout)
-                {
-                    await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                    return;
-                }
-                else
-                {
-                    throw;
-                }
+                await DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
+                return;
             }
             catch (WebServiceException ex)
             {

@@ -62,8 +62,14 @@ namespace App_ElleVel.Views.WalkThroughCarousel
         {
             int i = (int)item;
 
-
-            return Page4;
+            // Item i shows page i; the view model's dots decide which pages there are.
+            switch (i)
+            {
+                case 1: return Page1;
+                case 2: return Page2;
+                case 3: return Page3;
+                default: return Page4;
+            }
 
 
         }

@@ -50,16 +50,9 @@ namespace App_ElleVel.Views.Auth.Templates
                         await App.ServiceManager.SendOneWayAsync(new RequestPasswordReset { PhoneNumber = phoneNumber.Text});
                         await Application.Current.MainPage.DisplayAlert("Invio PIN", "In PIN è stato appena inviato al numero specificato.", "Ok");
                     }
-                    catch (WebException ex)
+                    catch (WebException)
                     {
-                        if (ex.Status == WebExceptionStatus.Timeout)
-                        {
-                            await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                        }
-                        else
-                        {
-                            throw;
-                        }
+                        await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
                     }
                     catch (WebServiceException ex)
                     {
@@ -118,13 +111,12 @@ namespace App_ElleVel.Views.Auth.Templates
                         else await Application.Current.MainPage.DisplayAlert("Attenzione", mex, "Ok");
                         break;
                     case RecoverViewModel.Action.ReSendPin:
-                        if (pinValidator.IsValid && passwordValidator.IsValid && passwordRegexValidator.IsValid)
+                        // The pin field only has a required check, so a PIN that is not a number
+                        // within Int32 range counts as a field to fill in correctly.
+                        if (pinValidator.IsValid && passwordValidator.IsValid && passwordRegexValidator.IsValid && int.TryParse(pin.Text, out var smsCode))
                         {
                             _viewModel.IsLoading = true;
-                            // The pin field only has a required check, so its text must be digits
-                            // within Int32 range. Otherwise Convert.ToInt32 throws, and that
-                            // exception is rethrown out of this handler rather than shown.
-                            await App.ServiceManager.SendOneWayAsync(new ConfirmPasswordResetByPhone() {SmsCode = Convert.ToInt32(pin.Text), NewPassword = password.Text, PhoneNumber = phoneNumber.Text});
+                            await App.ServiceManager.SendOneWayAsync(new ConfirmPasswordResetByPhone() {SmsCode = smsCode, NewPassword = password.Text, PhoneNumber = phoneNumber.Text});
                             _viewModel.IsLoading = false;
                             await Application.Current.MainPage.DisplayAlert("Reset Password",
                                 "Conferma avvenuta con successo. Ora puoi effettuare l'autenticazione con la tua nuova password.", "Ok");
@@ -134,18 +126,11 @@ namespace App_ElleVel.Views.Auth.Templates
                         break;
                 }
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                // Only a timeout gets a retry message. Any other network failure is rethrown.
-                if (ex.Status == WebExceptionStatus.Timeout)
-                {
-                    var mess = "Errore di connessione al server, riprovare.";
-                    await Application.Current.MainPage.DisplayAlert("Attenzione", mess, "OK");
-                }
-                else
-                {
-                    throw;
-                }
+                // A timeout or any other network failure gets a retry message.
+                var mess = "Errore di connessione al server, riprovare.";
+                await Application.Current.MainPage.DisplayAlert("Attenzione", mess, "OK");
             }
             catch (WebServiceException webException)
             {

@@ -84,15 +84,11 @@ namespace App_ElleVel.Views.Auth.Templates
                         break;
                 }
             }
-            catch (WebException we)
+            catch (WebException)
             {
-                // Only timeouts get a retry message; every other WebException status is rethrown.
-                if (we.Status == WebExceptionStatus.Timeout)
-                {
-                    await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
-                    return;
-                }
-                throw;
+                // A timeout or any other connection failure gets a retry message.
+                await Application.Current.MainPage.DisplayAlert("Attenzione", "Errore di connessione al server, riprovare.", "OK");
+                return;
             }
             catch (WebServiceException e)
             {
