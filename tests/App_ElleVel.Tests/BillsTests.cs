@@ -50,7 +50,8 @@ namespace App_ElleVel.Tests
             Assert.Contains("Errore di connessione al server", screen.Execute("pull list"));
             screen.Execute("answer OK");
             screen.Execute("back");
-            Assert.Contains("Errore di connessione al server", screen.Execute("tap Visualizza Bollette"));
+            screen.Execute("tap Visualizza Bollette");
+            DashboardTests.Shows(screen, "Errore di connessione al server");
             Assert.DoesNotContain("(busy)", screen.Execute("answer OK"));
         }
 

@@ -44,9 +44,11 @@ namespace App_ElleVel.Tests
             AppFixture.Offline();
             Assert.Contains("Errore di connessione al server", s.Execute("pull contracts"));
             s.Execute("answer OK");
-            Assert.Contains("Errore di connessione al server", s.Execute("tap Gas Naturale Casa"));
+            s.Execute("tap Gas Naturale Casa");
+            DashboardTests.Shows(s, "Errore di connessione al server");
             Assert.DoesNotContain("(busy)", s.Execute("answer OK"));
-            Assert.Contains("Errore di connessione al server", s.Execute("tap I Tuoi Contratti"));
+            s.Execute("tap I Tuoi Contratti");
+            DashboardTests.Shows(s, "Errore di connessione al server");
             Assert.DoesNotContain("(busy)", s.Execute("answer OK"));
         }
 

@@ -88,7 +88,8 @@ namespace App_ElleVel.Tests
 
             // Offline, the dashboard shows the connection alert and does not stay loading.
             AppFixture.Offline();
-            Assert.Contains("Errore di connessione al server", phone.Execute("tap Dashboard"));
+            phone.Execute("tap Dashboard");
+            Shows(phone, "Errore di connessione al server");
             Assert.DoesNotContain("(busy)", phone.Execute("answer OK"));
         }
 
@@ -96,9 +97,10 @@ namespace App_ElleVel.Tests
         public void DashboardChartStepsItsThirteenMonthsWithTheArrows()
         {
             var phone = OpenDashboard();
-            var screen = phone.Execute("swipe left");
+            phone.Execute("swipe left");
+            // The chart's months come with its data, which loads in the background.
+            var screen = Shows(phone, $"label: {Month.AddMonths(-12).ToString("MMM yy", It).ToUpper(It)}\n");
             Assert.Contains("label: Gas Naturale", screen);
-            Assert.Contains($"label: {Month.AddMonths(-12).ToString("MMM yy", It).ToUpper(It)}\n", screen);
 
             phone.Execute("tap arrowsx.png");
             var previous = Month.AddMonths(-1);
@@ -169,7 +171,8 @@ namespace App_ElleVel.Tests
             Assert.Contains("[alert] Attenzione", phone.Execute("pull list"));
             Assert.DoesNotContain("(busy)", phone.Execute("answer Ok"));
             phone.Execute("back");
-            Assert.Contains("[alert] Attenzione", phone.Execute("tap Offerte"));
+            phone.Execute("tap Offerte");
+            Shows(phone, "[alert] Attenzione");
         }
 
         [Fact]
